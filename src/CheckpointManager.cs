@@ -1,17 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public enum Checkpoints
-{
-    None,
-    _01_Start,
-    _02_Street,
-    _03_InsideGarage,
-    _04_InsideHiddenRoom,
-    _05_InsideMarket,
-    _06_RoofTop,
-    _07_EndGameCorridor
-}
 /// <summary>
 /// Keeps checkpoint progress in static fields so it survives scene reloads; a single instance is
 /// kept alive across scenes.

@@ -69,8 +69,7 @@ public class GameManagerOutro : MonoBehaviour
         foreach (SubtitleText text in subtitleText)
         {
             TextObject.text = text.text;
-            // Unlike the intro, font size is not applied here, so the fontSize values in the table
-            // have no effect.
+            TextObject.fontSize = text.fontSize;
             rawImage.texture = text.texture;
 
             // Menu is loaded when the marker entry is reached, so the DemoScene load after the

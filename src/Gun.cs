@@ -596,7 +596,7 @@ public class Gun : MonoBehaviour
         CanvasManager.Instance.UpdateAmmo(ammo, name);
     }
 
-    public void GiveWeapon(string name, int amount, GameObject pickup)
+    public void GiveWeapon(string name, int amount, GameObject pickup = null)
     {
         int ammo = 0;
         int maxAmmo = 0;

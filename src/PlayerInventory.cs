@@ -232,7 +232,7 @@ public class PlayerInventory : MonoBehaviour
         }
     }
 
-    public void GiveRedKeycard(GameObject pickup)
+    public void GiveRedKeycard(GameObject pickup = null)
     {
         if (pickup != null)
         {
@@ -245,7 +245,7 @@ public class PlayerInventory : MonoBehaviour
         CanvasManager.Instance.UpdateKeys("red");
     }
 
-    public void GiveGreenKeycard(GameObject pickup)
+    public void GiveGreenKeycard(GameObject pickup = null)
     {
         if (pickup != null)
         {
@@ -256,7 +256,7 @@ public class PlayerInventory : MonoBehaviour
         CanvasManager.Instance.UpdateKeys("green");
     }
 
-    public void GiveBlueKeycard(GameObject pickup)
+    public void GiveBlueKeycard(GameObject pickup = null)
     {
         if (pickup != null)
         {

@@ -235,6 +235,8 @@ public class PlayerMove : MonoBehaviour {
             // Stopping before Play restarts the clip, even if it is already playing.
             AudioPlayer.Stop();
             AudioPlayer.Play();
+            GameObject kick = Instantiate(myBullet, footPosition.transform.position, footPosition.transform.rotation);
+            kick.GetComponent<BulletScript>().KickFire(myCC);
         } 
 
         if (!myCC.isGrounded) {

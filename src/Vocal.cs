@@ -190,8 +190,7 @@ public class Vocal : MonoBehaviour
 
         for (int i = 0; i < 10; i++)
         {
-            // Rolls 1..229; 161..200 match no band, keeping the previous loop's pick, or id 0 and
-            // a null clip on the first pass.
+            // Rolls 1..229; the last band takes 161..229, so every roll picks a quote.
             rand = Random.Range(1, 230);
 
             // Clearing at nine ids lets the pool restart once it is full.
@@ -256,7 +255,7 @@ public class Vocal : MonoBehaviour
                 quoteId = 8;
             }
 
-            if (rand > 200)
+            if (rand > 160)
             {
                 AudioPlayer.clip = Q_Find_Out;
                 clipLength = Q_Find_Out.length;
@@ -490,7 +489,8 @@ public class Vocal : MonoBehaviour
 
 
         lastHit = rand;
-        rand = Random.Range(1, 100);
+        // Rolls 1..119: six bands of 20, one for each hit clip.
+        rand = Random.Range(1, 120);
         if (rand >= 0 && rand < 20)
         {
             AudioPlayer.clip = Hit1;
@@ -515,15 +515,13 @@ public class Vocal : MonoBehaviour
             clipLength = Hit4.length;
         }
 
-        // Same range as the Hit4 branch, so Hit5 overrides Hit4 for 60..79 and Hit4 is never
-        // heard.
-        if (rand >= 60 && rand < 80)
+        if (rand >= 80 && rand < 100)
         {
             AudioPlayer.clip = Hit5;
             clipLength = Hit5.length;
         }
 
-        if (rand >= 80)
+        if (rand >= 100)
         {
             AudioPlayer.clip = Hit6;
             clipLength = Hit6.length;

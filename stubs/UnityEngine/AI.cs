@@ -1,0 +1,48 @@
+// Stand-in for the Unity engine: plain navigation. Rule: the path is a straight line from where
+// the agent stands to its destination, and unless stopped it walks that line at its speed.
+using System.Linq;
+
+namespace UnityEngine.AI
+{
+    public class NavMeshPath
+    {
+        public Vector3[] corners = new Vector3[0];
+    }
+
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f;
+        public bool isStopped;
+        public Vector3 destination { get; private set; }
+        public NavMeshPath path { get; private set; } = new NavMeshPath();
+        bool _hasDestination;
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            _hasDestination = true;
+            path = new NavMeshPath { corners = new[] { transform.position, target } };
+            return true;
+        }
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (NavMeshAgent)base.CloneFor(owner);
+            copy.path = new NavMeshPath();
+            return copy;
+        }
+
+        internal static void Step()
+        {
+            foreach (NavMeshAgent agent in Engine.SceneObjects().SelectMany(g => g.components).OfType<NavMeshAgent>().ToList())
+            {
+                if (agent._hasDestination && !agent.isStopped && agent.isActiveAndEnabled)
+                {
+                    Vector3 to = agent.destination - agent.transform.position;
+                    float step = agent.speed * Time.deltaTime;
+                    agent.transform.position = to.magnitude <= step ? agent.destination : agent.transform.position + to.normalized * step;
+                }
+            }
+        }
+    }
+}
