@@ -46,9 +46,8 @@ public class AttackAnim : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Repeat fire happens only inside the window opened by UfoShootTo. CreateShoot pushes
-        // nextTimeToFire 0.8 seconds ahead, and the 0.3 below then overrides it, so within a 1
-        // second window follow-up shots come every 0.3 seconds.
+        // Repeat fire happens only inside the window opened by UfoShootTo: within a 1 second
+        // window follow-up shots come every 0.3 seconds.
         if (Time.time >= nextTimeToFire && shootEndTime > Time.time)
         {
             CreateShoot();
@@ -152,7 +151,7 @@ public class AttackAnim : MonoBehaviour
         // Speed is fixed at 350 along the line from the gun to the target, whatever the distance.
         o.GetComponent<Rigidbody>().velocity = (CurrentTarget.position - UfoGun.transform.position).normalized * 350f;
         o.GetComponent<EnemyBullet>().SetTarget(CurrentTarget);
-        nextTimeToFire = Time.time + 0.8f;
+        nextTimeToFire = Time.time + 0.3f;
         ShootAudio.Stop();
         ShootAudio.Play();
     }

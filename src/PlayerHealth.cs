@@ -70,6 +70,7 @@ public class PlayerHealth : MonoBehaviour
             IsDead = true;
             CanvasManager.Instance.ShowDeadScreen();
             GetComponent<PlayerMove>().Dead();
+            GetComponent<PlayerMove>().DisableMove();
             PauseMenu.Instance.TriggerPauseGame();
         }
 

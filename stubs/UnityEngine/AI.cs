@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: plain navigation. Rule: the path is a straight line from where
-// the agent stands to its destination, and unless stopped it walks that line at its speed.
+// Stand-in for the Unity engine: plain navigation.
+// Rule: the path is the straight line from where the agent stands to its destination, walked at its speed unless stopped.
 using System.Linq;
 
 namespace UnityEngine.AI

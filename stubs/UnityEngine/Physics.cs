@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: plain physics. Rule: every collider is the axis-aligned box
-// around its rotated shape; a body moves by its velocity each frame and its box covers the way it
-// moved; a character controller stands on the top of the highest solid collider under its feet.
+// Stand-in for the Unity engine: plain physics.
+// Rule: a collider is the axis-aligned box around its rotated shape; a body moves by its velocity each frame, and two colliders touch when their boxes met on the way; a character controller stands on the highest solid collider top below its middle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +43,8 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 s = t.lossyScale;
             Vector3 half = Vector3.Scale(ShapeSize * 0.5f, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
-            Vector3 r = t.right, u = t.up, f = t.forward;
+            Quaternion rotation = t.rotation;
+            Vector3 r = rotation * Vector3.right, u = rotation * Vector3.up, f = rotation * Vector3.forward;
             var extent = new Vector3(
                 Math.Abs(r.x) * half.x + Math.Abs(u.x) * half.y + Math.Abs(f.x) * half.z,
                 Math.Abs(r.y) * half.x + Math.Abs(u.y) * half.y + Math.Abs(f.y) * half.z,
@@ -76,14 +76,14 @@ namespace UnityEngine
         internal override Vector3 ShapeSize => new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f);
 
         /// <summary>
-        /// Moves freely, then stands on the top of the highest solid collider under its feet that
-        /// it was above before the move (0.3 of a step allowed); grounded when it stands on one.
+        /// Moves freely, then stands on the highest solid collider top below its middle before the
+        /// move, pushed up out of it if it went below; grounded when it stands on one.
         /// </summary>
         public void Move(Vector3 motion)
         {
             Vector3 before = transform.position;
-            GetBox(out Vector3 min, out _);
-            float oldBottom = min.y;
+            GetBox(out Vector3 min, out Vector3 max);
+            float oldMiddle = (min.y + max.y) * 0.5f;
             transform.position = before + motion;
             GetBox(out min, out _);
             Vector3 p = transform.position;
@@ -91,7 +91,7 @@ namespace UnityEngine
             foreach (Collider c in Physics.Colliders().Where(c => !c.isTrigger && c.transform.root != transform.root))
             {
                 c.GetBox(out Vector3 cMin, out Vector3 cMax);
-                if (p.x >= cMin.x && p.x <= cMax.x && p.z >= cMin.z && p.z <= cMax.z && cMax.y <= oldBottom + 0.3f)
+                if (p.x >= cMin.x && p.x <= cMax.x && p.z >= cMin.z && p.z <= cMax.z && cMax.y <= oldMiddle)
                 {
                     floor = Math.Max(floor, cMax.y);
                 }
@@ -241,8 +241,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves the bodies, then sends OnTriggerEnter (first frame) and OnTriggerStay (after) to
-        /// both objects of each overlapping pair with a trigger, and OnCollisionEnter to pairs of
-        /// solid colliders where one has a body. A collider's body hears its messages too.
+        /// both objects of each pair that touched during the frame where one is a trigger, and
+        /// OnCollisionEnter to pairs of solid colliders where one has a body. A collider's body
+        /// hears its messages too.
         /// </summary>
         internal static void Step()
         {
@@ -251,47 +252,44 @@ namespace UnityEngine
                 rb.lastMove = rb.isKinematic ? Vector3.zero : rb.velocity * Time.deltaTime;
                 rb.transform.position += rb.lastMove;
             }
-            List<Collider> colliders = Colliders().ToList();
-            var boxes = colliders.Select(c =>
+            var shapes = Colliders().Select(c =>
             {
                 c.GetBox(out Vector3 min, out Vector3 max);
-                Vector3 moved = c.attachedRigidbody?.lastMove ?? Vector3.zero;
-                return (min: Vector3.Min(min, min - moved), max: Vector3.Max(max, max - moved));
+                Rigidbody rb = c.attachedRigidbody;
+                return (collider: c, body: rb, min, max, moved: rb?.lastMove ?? Vector3.zero);
             }).ToList();
             var now = new HashSet<(int, int)>();
-            var messages = new List<(Collider self, Collider other, string message)>();
-            for (int i = 0; i < colliders.Count; i++)
+            var messages = new List<(Collider self, Rigidbody body, Collider other, string message)>();
+            for (int i = 0; i < shapes.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < shapes.Count; j++)
                 {
-                    Collider a = colliders[i], b = colliders[j];
-                    var (aMin, aMax) = boxes[i];
-                    var (bMin, bMax) = boxes[j];
-                    if (a.gameObject == b.gameObject || aMin.x > bMax.x || bMin.x > aMax.x || aMin.y > bMax.y || bMin.y > aMax.y || aMin.z > bMax.z || bMin.z > aMax.z)
+                    var a = shapes[i];
+                    var b = shapes[j];
+                    if (a.collider.gameObject == b.collider.gameObject || !Touched(a.min, a.max, a.moved, b.min, b.max, b.moved))
                     {
                         continue;
                     }
-                    var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
+                    var key = a.collider.id < b.collider.id ? (a.collider.id, b.collider.id) : (b.collider.id, a.collider.id);
                     bool known = contacts.Contains(key);
                     now.Add(key);
-                    string message = a.isTrigger || b.isTrigger ? (known ? "OnTriggerStay" : "OnTriggerEnter")
-                        : !known && (a.attachedRigidbody != null || b.attachedRigidbody != null) ? "OnCollisionEnter" : null;
+                    string message = a.collider.isTrigger || b.collider.isTrigger ? (known ? "OnTriggerStay" : "OnTriggerEnter")
+                        : !known && (a.body != null || b.body != null) ? "OnCollisionEnter" : null;
                     if (message != null)
                     {
-                        messages.Add((a, b, message));
-                        messages.Add((b, a, message));
+                        messages.Add((a.collider, a.body, b.collider, message));
+                        messages.Add((b.collider, b.body, a.collider, message));
                     }
                 }
             }
             contacts = now;
-            foreach (var (self, other, message) in messages)
+            foreach (var (self, body, other, message) in messages)
             {
                 object argument = message == "OnCollisionEnter" ? new Collision { collider = other } : other;
                 var targets = new List<GameObject> { self.gameObject };
-                Rigidbody rb = self.attachedRigidbody;
-                if (rb != null && rb.gameObject != self.gameObject)
+                if (body != null && body.gameObject != self.gameObject)
                 {
-                    targets.Add(rb.gameObject);
+                    targets.Add(body.gameObject);
                 }
                 foreach (GameObject target in targets.Where(t => !t.destroyed))
                 {
@@ -301,6 +299,21 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether two boxes that moved in straight lines this frame met on the way: box b's
+        /// centre, moving relative to a, against a grown by b's half size.
+        /// </summary>
+        static bool Touched(Vector3 aMin, Vector3 aMax, Vector3 aMoved, Vector3 bMin, Vector3 bMax, Vector3 bMoved)
+        {
+            Vector3 half = (bMax - bMin) * 0.5f;
+            Vector3 end = (bMin + bMax) * 0.5f;
+            Vector3 path = bMoved - aMoved;
+            float near = 0f, far = 1f;
+            return Slab(end.x - path.x, path.x, aMin.x - half.x, aMax.x + half.x, ref near, ref far)
+                && Slab(end.y - path.y, path.y, aMin.y - half.y, aMax.y + half.y, ref near, ref far)
+                && Slab(end.z - path.z, path.z, aMin.z - half.z, aMax.z + half.z, ref near, ref far);
         }
     }
 }
