@@ -216,6 +216,7 @@ public static partial class Scenes
 
             Explosion = Engine.Prefab("NormalExplosion");
             Add<ExplosionArea>(Explosion);
+            Explosion.AddComponent<ParticleLifetime>();
             GameObject sphere = Make("ExploSphere", Explosion.transform);
             sphere.layer = IgnoreRaycast;
             Box(sphere, new Vector3(4f, 4f, 4f), true);
@@ -298,5 +299,18 @@ public static partial class Scenes
             }
         }
         return pickup;
+    }
+}
+
+/// <summary>
+/// Stands for an effect's particle system, which removes its object once it has played.
+/// </summary>
+public class ParticleLifetime : MonoBehaviour
+{
+    public float seconds = 1f;
+
+    void Awake()
+    {
+        Destroy(gameObject, seconds);
     }
 }

@@ -350,8 +350,7 @@ public class CheckpointManager : MonoBehaviour
             //Double Pistol Restore - Only check when use Pistol
             if (_hasDoublePistol)
             {
-                WeaponHandler.Instance.EnableSecondaryPistol();
-                WeaponHandler.Instance.PlaySecondaryPistolAnimation();
+                Gun.Instance.GiveWeapon(_weapons[0].Name, 0);
             }
         }
         else if (lastWeaponIndex > 1)

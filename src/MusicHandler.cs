@@ -266,14 +266,14 @@ public class MusicHandler : MonoBehaviour
         {
             if (Time.time > _nextTime)
             {
-                if (AudioPlayer.volume < 0)
+                if (AudioPlayer.volume <= 0)
                 {
                     AudioPlayer.volume = 0;
                     _fadeOut = false;
                 }
 
                 // Fade-out steps every 0.9 s; AudioSource.volume is clamped to 0..1 by Unity, so
-                // the below-zero check depends on that clamp.
+                // the fade ends once the volume reaches 0.
                 AudioPlayer.volume -= _step;
                 _nextTime = Time.time + 0.9f;
             }

@@ -158,8 +158,7 @@ public class WeaponTests : GameTest
         Engine.Run(1f);
         Assert.True(soldier == null);
         Assert.NotEmpty(Engine.FindAll("ToonExplosion(Clone)"));
-        int explosions = Engine.FindAll("NormalExplosion(Clone)").Length;
-        Assert.True(explosions > 0);
+        Assert.NotEmpty(Engine.FindAll("NormalExplosion(Clone)"));
 
         Engine.AnimationEvent(Named("Rpg"), "AnimationEndEvevnt");
         Press(KeyCode.Mouse1);
@@ -169,7 +168,7 @@ public class WeaponTests : GameTest
         Assert.Single(Engine.FindAll("Grenade(Clone)"));
         Engine.Run(0.2f);
         Assert.Empty(Engine.FindAll("Grenade(Clone)"));
-        Assert.Equal(explosions + 1, Engine.FindAll("NormalExplosion(Clone)").Length);
+        Assert.Single(Engine.FindAll("NormalExplosion(Clone)"));
     }
 
     [Fact]

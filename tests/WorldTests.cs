@@ -186,6 +186,9 @@ public class WorldTests : GameTest
         Engine.Run(5f);
         Assert.True(soldier.GetComponent<NavMeshAgent>().isStopped);
         Assert.InRange(soldier.transform.position.z, -13.5f, -12f);
+        Object.Instantiate(WeaponHandler.Instance.RocketMissile.GetComponent<BulletScript>().NormalExplosion, soldier.transform.position, Quaternion.identity);
+        Engine.Run(1f);
+        Assert.True(soldier == null);
 
         MoveTo(door.gameObject);
         Assert.True(door.IsOpened);
@@ -193,7 +196,7 @@ public class WorldTests : GameTest
         MoveTo(new Vector3(30.3f, 0.93f, -7f));
         FireRockets(1);
         Assert.Single(Engine.FindAll("Rocket(Clone)"));
-        Assert.Single(Engine.FindAll("NormalExplosion(Clone)"));
+        Assert.Empty(Engine.FindAll("NormalExplosion(Clone)"));
     }
 
     [Fact]
