@@ -13,13 +13,13 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public bool isStopped;
-        public Vector3 destination { get; private set; }
         public NavMeshPath path { get; private set; } = new NavMeshPath();
+        Vector3 _destination;
         bool _hasDestination;
 
         public bool SetDestination(Vector3 target)
         {
-            destination = target;
+            _destination = target;
             _hasDestination = true;
             path = new NavMeshPath { corners = new[] { transform.position, target } };
             return true;
@@ -38,9 +38,9 @@ namespace UnityEngine.AI
             {
                 if (agent._hasDestination && !agent.isStopped && agent.isActiveAndEnabled)
                 {
-                    Vector3 to = agent.destination - agent.transform.position;
+                    Vector3 to = agent._destination - agent.transform.position;
                     float step = agent.speed * Time.deltaTime;
-                    agent.transform.position = to.magnitude <= step ? agent.destination : agent.transform.position + to.normalized * step;
+                    agent.transform.position = to.magnitude <= step ? agent._destination : agent.transform.position + to.normalized * step;
                 }
             }
         }

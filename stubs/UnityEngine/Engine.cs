@@ -80,7 +80,6 @@ namespace UnityEngine
         public static void Frame(float seconds = 1f / 60f)
         {
             Input.BeginFrame();
-            Time.unscaledDeltaTime = seconds;
             Time.unscaledTime += seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -150,7 +149,7 @@ namespace UnityEngine
             activeScene = "";
             Errors.Clear();
             QuitRequested = false;
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
+            Time.time = Time.deltaTime = Time.unscaledTime = 0f;
             Time.timeScale = 1f;
             Time.frameCount = 0;
             Input.Reset();
@@ -465,7 +464,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }

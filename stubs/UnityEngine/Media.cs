@@ -88,7 +88,7 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        public readonly HashSet<string> keywords = new HashSet<string>();
+        readonly HashSet<string> _keywords = new HashSet<string>();
         public Texture mainTexture;
 
         public Material()
@@ -101,7 +101,7 @@ namespace UnityEngine
             mainTexture = source.mainTexture;
             _colors = new Dictionary<string, Color>(source._colors);
             _floats = new Dictionary<string, float>(source._floats);
-            keywords = new HashSet<string>(source.keywords);
+            _keywords = new HashSet<string>(source._keywords);
         }
 
         public Color color
@@ -114,7 +114,7 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => _colors[name] = value;
         public float GetFloat(string name) => _floats.TryGetValue(name, out float f) ? f : 0f;
         public void SetFloat(string name, float value) => _floats[name] = value;
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
+        public void EnableKeyword(string keyword) => _keywords.Add(keyword);
     }
 
     public class Renderer : Component

@@ -108,7 +108,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public bool isKinematic;
         internal Vector3 lastMove;
@@ -120,7 +119,12 @@ namespace UnityEngine
                 : force;
         }
 
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += torque / mass;
+        /// <summary>
+        /// Spin is not kept: boxes stay axis-aligned.
+        /// </summary>
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+        }
 
         /// <summary>
         /// Pushes away from the centre, lifted by the upwards modifier, weaker with distance and
@@ -175,8 +179,6 @@ namespace UnityEngine
             _names ??= File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "Layers.txt"));
             return Array.IndexOf(_names, layerName);
         }
-
-        public static int GetMask(params string[] layerNames) => layerNames.Sum(n => 1 << NameToLayer(n));
     }
 
     public static class Physics
