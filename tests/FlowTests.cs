@@ -33,7 +33,8 @@ public class FlowTests : GameTest
         Assert.Equal(-30.56f, position.z, 2);
         Assert.False(Named("Checkpoint_01_Door").activeSelf || Named("Red_KeyCard").activeSelf);
         Assert.True(Named("Checkpoint_02_Street").activeSelf);
-        Assert.True(Named("PlayerCamera").GetComponent<Camera>().enabled);
+        Assert.True(Named("PlayerCamera").GetComponent<Camera>().enabled && Named("PlayerUI").activeSelf && Named("Weapons").activeSelf);
+        Assert.Null(Named("CutScene").GetComponent<PlayerCutScene>());
 
         PauseMenu.Instance.GoToMainMenu();
         Engine.Frame();

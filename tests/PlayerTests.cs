@@ -47,26 +47,6 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void SavedCheckpointSkipsCutsceneAndRestoresPlayer()
-    {
-        Play();
-        MoveTo(Named("Flame"));
-        MoveTo(Named("Checkpoint_01_Door"));
-        PauseMenu.Instance.ReloadDemoScene();
-        Engine.Frame();
-        Engine.Frame();
-
-        Assert.Equal("98", Hud.health.text);
-        Assert.Equal(new Vector3(-1f, 0f, -30.56f), Vector3.Scale(Player.position, new Vector3(1f, 0f, 1f)));
-        Assert.True(!Named("CutSceneCamera").GetComponent<Camera>().enabled && Named("PlayerCamera").GetComponent<Camera>().enabled);
-        Assert.True(Named("PlayerUI").activeSelf && Named("Weapons").activeSelf);
-        Engine.Hold(KeyCode.A);
-        Engine.Run(0.2f);
-        Assert.Equal(1f, Player.position.x, 2);
-        Assert.Null(Named("CutScene").GetComponent<PlayerCutScene>());
-    }
-
-    [Fact]
     public void TestSpotFlagsPlacePlayerAndBossCorridorArmsHim()
     {
         SceneManager.LoadScene("DemoScene");
