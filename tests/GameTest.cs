@@ -58,6 +58,16 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// Chooses a weapon by its key and plays the lower and raise animation events.
+    /// </summary>
+    protected static void Take(KeyCode key)
+    {
+        Press(key);
+        Engine.AnimationEvent(Named("Weapons"), "GoDownAnimationFinished");
+        Engine.AnimationEvent(Named("Weapons"), "GoUpAnimationFinished");
+    }
+
+    /// <summary>
     /// Puts the player at an object, as walking there would, and lets the physics see it.
     /// </summary>
     protected static void MoveTo(GameObject target) => MoveTo(target.transform.position);

@@ -172,9 +172,7 @@ public class PlayerTests : GameTest
         Assert.Equal(90f, Named("PlayerCamera").transform.localRotation.eulerAngles.x, 1);
 
         MoveTo(Named("ItemPickup_Mp4"));
-        Press(KeyCode.Alpha3);
-        Engine.AnimationEvent(Named("Weapons"), "GoDownAnimationFinished");
-        Engine.AnimationEvent(Named("Weapons"), "GoUpAnimationFinished");
+        Take(KeyCode.Alpha3);
         Press(KeyCode.Mouse1);
         Assert.Equal(1, Named("PlayerCamera").GetComponent<Animator>().GetInteger("ZoomAnim"));
         Engine.Axis("Mouse X", 10f);

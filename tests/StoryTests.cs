@@ -7,6 +7,30 @@ using Xunit;
 
 public class StoryTests : GameTest
 {
+    /// <summary>
+    /// Runs to each line's time and checks the scene still shows it: text, font size, frame and
+    /// the clip playing.
+    /// </summary>
+    static void Subtitles(string scene, (float at, string text, float size, string frame, string clip)[] lines, TextMeshProUGUI text, RawImage frame, AudioSource audio)
+    {
+        float now = 0f;
+        foreach (var line in lines)
+        {
+            Engine.Run(line.at - now);
+            now = line.at;
+            Assert.Equal(scene, Scene);
+            Assert.StartsWith(line.text, text.text);
+            Assert.Equal(line.text == "", text.text == "");
+            if (line.text != "")
+            {
+                Assert.Equal(line.size, text.fontSize, 3);
+            }
+            Assert.Equal(line.frame, frame.texture.name);
+            Assert.Equal(line.clip, audio.clip?.name);
+            Assert.Equal(line.clip != null, audio.isPlaying);
+        }
+    }
+
     [Fact]
     public void IntroShowsTimedSubtitlesThenAttackScene()
     {
@@ -26,22 +50,7 @@ public class StoryTests : GameTest
             (25f, "But he did not", 39.7f, "Frame03", "Dialog04"),
             (29.5f, "", 0f, "Frame03", "Dialog04"),
         };
-        float now = 0f;
-        foreach (var line in lines)
-        {
-            Engine.Run(line.at - now);
-            now = line.at;
-            Assert.Equal("Intro", Scene);
-            Assert.StartsWith(line.text, game.TextObject.text);
-            Assert.Equal(line.text == "", game.TextObject.text == "");
-            if (line.text != "")
-            {
-                Assert.Equal(line.size, game.TextObject.fontSize, 3);
-            }
-            Assert.Equal(line.frame, game.rawImage.texture.name);
-            Assert.Equal(line.clip, audio.clip?.name);
-            Assert.Equal(line.clip != null, audio.isPlaying);
-        }
+        Subtitles("Intro", lines, game.TextObject, game.rawImage, audio);
 
         Engine.Run(0.3f);
         Assert.Equal("Intro", Scene);
@@ -184,22 +193,7 @@ public class StoryTests : GameTest
             (25f, "And of course", 40.1f, "Frame04", "Dialog06"),
             (28.3f, "", 0f, "Frame04", "Dialog06"),
         };
-        float now = 0f;
-        foreach (var line in lines)
-        {
-            Engine.Run(line.at - now);
-            now = line.at;
-            Assert.Equal("Outro", Scene);
-            Assert.StartsWith(line.text, outro.TextObject.text);
-            Assert.Equal(line.text == "", outro.TextObject.text == "");
-            if (line.text != "")
-            {
-                Assert.Equal(line.size, outro.TextObject.fontSize, 3);
-            }
-            Assert.Equal(line.frame, outro.rawImage.texture.name);
-            Assert.Equal(line.clip, audio.clip?.name);
-            Assert.Equal(line.clip != null, audio.isPlaying);
-        }
+        Subtitles("Outro", lines, outro.TextObject, outro.rawImage, audio);
 
         Engine.Run(0.2f);
         Assert.Equal("Outro", Scene);

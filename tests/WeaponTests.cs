@@ -12,13 +12,6 @@ public class WeaponTests : GameTest
 
     static AudioSource WeaponAudio => Named("Weapons").GetComponent<AudioSource>();
 
-    static void Take(KeyCode key)
-    {
-        Press(key);
-        Engine.AnimationEvent(Named("Weapons"), "GoDownAnimationFinished");
-        Engine.AnimationEvent(Named("Weapons"), "GoUpAnimationFinished");
-    }
-
     /// <summary>
     /// With two pistols the shots alternate: the right one throws its shell right, the left one left.
     /// </summary>

@@ -18,9 +18,7 @@ public class WorldTests : GameTest
 
     static void TakeRpg(float pitch = 0f)
     {
-        Press(KeyCode.Alpha4);
-        Engine.AnimationEvent(Named("Weapons"), "GoDownAnimationFinished");
-        Engine.AnimationEvent(Named("Weapons"), "GoUpAnimationFinished");
+        Take(KeyCode.Alpha4);
         Engine.Axis("Mouse Y", pitch);
         Engine.Frame();
     }
