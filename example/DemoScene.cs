@@ -213,6 +213,7 @@ public static partial class Scenes
         canvas.Turret_1_FillArea = Make("Turret_1_FillArea", canvas.Turret_1_Slider.transform);
         canvas.Turret_2_Slider = Make("Turret_2_Slider", canvas.BossUI.transform).AddComponent<Slider>();
         canvas.Turret_2_FillArea = Make("Turret_2_FillArea", canvas.Turret_2_Slider.transform);
+        canvas.BossSlider.value = canvas.Turret_1_Slider.value = canvas.Turret_2_Slider.value = 1f;
         canvas.deadScreenEffect = Make("DeadScreen", root.transform);
         canvas.bloodyScreenEffect = Make("BloodyScreen", root.transform);
         canvas.bloodyScreenEffect.AddComponent<Animator>();

@@ -285,8 +285,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A crate of six named sides, each of two planks whose three loose pieces stay hidden until
-    /// the plank breaks.
+    /// A one-unit crate of six named sides, each of two solid planks whose three loose pieces stay
+    /// hidden until the plank breaks.
     /// </summary>
     static BoxHandler Crate(string name, Vector3 position, Prefabs prefabs)
     {
@@ -295,14 +295,17 @@ public static partial class Scenes
         var box = Add<BoxHandler>(crate);
         box.CenterObj = Make("Center", crate.transform);
         box.AmmoObj = box.WeaponObj = box.ItemObj = prefabs.Pickup;
-        foreach (string side in new[] { "Top", "Bottom", "Left", "Right", "Front", "Back" })
+        var sides = new[] { ("Top", Vector3.up), ("Bottom", -Vector3.up), ("Left", -Vector3.right), ("Right", Vector3.right), ("Front", Vector3.forward), ("Back", -Vector3.forward) };
+        foreach (var (side, normal) in sides)
         {
-            var sideHandler = Add<BoxSidehandler>(Make(side + "Side", crate.transform));
+            var sideHandler = Add<BoxSidehandler>(Make(side + "Side", crate.transform, normal * 0.45f));
             sideHandler.BoxParent = box;
             typeof(BoxHandler).GetField(side).SetValue(box, sideHandler);
+            Vector3 across = normal.y != 0f ? Vector3.right : Vector3.up;
             for (int i = 1; i <= 2; i++)
             {
-                GameObject plank = Make("Plank" + i, sideHandler.transform);
+                GameObject plank = Make("Plank" + i, sideHandler.transform, across * (i - 1.5f) * 0.5f);
+                Box(plank, Vector3.one - Vector3.Scale(normal, normal) * 0.9f - across * 0.5f);
                 plank.AddComponent<AudioSource>();
                 var wood = Add<WoodHandler>(plank);
                 wood.BoxMain = Make("BoxMain", plank.transform);
@@ -331,8 +334,9 @@ public static partial class Scenes
         GameObject car = Make("Car", new Vector3(-10f, 0.5f, -50f));
         Renderer(car, "Body", "Window", "Tyres");
         car.AddComponent<CarColorTexture>();
-        GameObject wreck = Make("DestroyedCar", new Vector3(-15f, 4f, -50f));
-        Box(wreck, new Vector3(2f, 1f, 4f), true);
+        GameObject wreck = Make("DestroyedCar", new Vector3(-5f, 0.6f, -58f));
+        Box(wreck, new Vector3(4f, 1f, 2f), true);
+        wreck.AddComponent<Rigidbody>();
         Add<DestroyedCarSfx>(wreck);
         var poster = Add<WallPosterScript>(Make("WallPoster", new Vector3(-1f, 3f, -59.3f)));
         poster.PosterMesh = Renderer(poster.gameObject, "PosterPLain", "Frame");

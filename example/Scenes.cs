@@ -287,7 +287,7 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// One child model for each kind a pickup can be; its Start shows the one of its kind.
+    /// One hidden child model for each kind a pickup can be; its Start shows the one of its kind.
     /// </summary>
     static ItemPickup Models(ItemPickup pickup)
     {
@@ -295,7 +295,9 @@ public static partial class Scenes
         {
             if (f.FieldType == typeof(GameObject))
             {
-                f.SetValue(pickup, Make(f.Name, pickup.transform));
+                GameObject model = Make(f.Name, pickup.transform);
+                model.SetActive(false);
+                f.SetValue(pickup, model);
             }
         }
         return pickup;

@@ -341,22 +341,21 @@ public class CheckpointManager : MonoBehaviour
             }
         }
         
-        // The double pistol is restored only when the pistol ends up as the selected weapon.
         if (lastWeaponIndex == 1)
         {
             WeaponHandler.Instance.ChangeWeapon(1);
             Gun.Instance.SetWeaponIndex(1);
-            
-            //Double Pistol Restore - Only check when use Pistol
-            if (_hasDoublePistol)
-            {
-                Gun.Instance.GiveWeapon(_weapons[0].Name, 0);
-            }
         }
         else if (lastWeaponIndex > 1)
         {
             Gun.Instance.SetWeaponIndex(lastWeaponIndex);
             WeaponHandler.Instance.ChangeWeapon(lastWeaponIndex);
+        }
+
+        //Double Pistol Restore - Gun shows the second pistol only while the pistol is held
+        if (_hasDoublePistol)
+        {
+            Gun.Instance.GiveWeapon(_weapons[0].Name, 0);
         }
     }
 

@@ -657,7 +657,7 @@ public class Gun : MonoBehaviour
                     Vocal.Instance.PlayItemPickupVocal();
                 }
                 // The first pistol becomes the held weapon and the method returns early, so
-                // "Pistol2" is not shown and the final counter refresh is skipped.
+                // "Pistol2" is not shown; the main counter is refreshed here.
                 WeaponIndex = 1;
                 Weapons[0].Ammo = ammo;
                 Weapons[0].IsAvailable = true;
@@ -666,6 +666,7 @@ public class Gun : MonoBehaviour
                 WeaponHandler.Instance.EnablePistolWeapon();
                 WeaponHandler.Instance.EnableFirstPistol();
                 WeaponHandler.Instance.ChangeWeapon(1);
+                CanvasManager.Instance.UpdateAmmo(GetCurrentAmmo());
                 return;
             }
             else if (!WeaponHandler.Instance.SecondaryPistolIsEnabled())

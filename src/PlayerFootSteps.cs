@@ -38,7 +38,7 @@ public class PlayerFootSteps : MonoBehaviour
         // Each area is a box on x and z: leftDown gives max x and max z, rightDown gives min x,
         // leftUp gives min z, and the other coordinates are ignored. For example, woodIsLeft
         // covers -10.3 < x < 9.9 and -20.13 < z < 16.9. Wood and metal pass one object for both
-        // walk and run.
+        // walk and run, which UpdateState switches on last when running.
         AreaRect woodIsLeft = new AreaRect(wood_walk, wood_walk, new Vector3(9.9f, 0.93f, 16.9f), new Vector3(-10.3f, 0.93f, 16.9f), new Vector3(8.36f, 0.93f, -20.13f));
         AreaRect dirtIsRight = new AreaRect(dirt_walk, dirt_run, new Vector3(6.53f, 0.93f, -20.13f), new Vector3(-23.0f, 0.93f, -20.13f), new Vector3(5.22f, 0.93f, -62.7f));
         AreaRect concreteIsRight = new AreaRect(concrete_wet_walk, concrete_wet_run, new Vector3(5.22f, 0.93f, -62.7f), new Vector3(-52.5f, 0.93f, -62.7f), new Vector3(6.66f, 0.93f, -84.07f));
@@ -159,8 +159,8 @@ public class PlayerFootSteps : MonoBehaviour
         if (isRunning)
         {
             _movingState = 2;
-            _run.SetActive(true);
             _walk.SetActive(false);
+            _run.SetActive(true);
         }
         else
         {

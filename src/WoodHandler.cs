@@ -42,6 +42,15 @@ public class WoodHandler : MonoBehaviour
         }
     }
 
+    void OnTriggerEnter(Collider other)
+    {
+        // Bullet layer is 6
+        if (other.gameObject.layer == 6)
+        {
+            DestroyWood(true);
+        }
+    }
+
     /// <summary>
     /// This overload also raises onWoodDestroyEvent, which the crate uses to count broken sides.
     /// </summary>

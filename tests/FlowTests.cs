@@ -72,12 +72,17 @@ public class FlowTests : GameTest
         Assert.True(Named("PistolDub").activeSelf && hud.pistolSecondImage.activeSelf && hud.redKey.activeSelf);
 
         MoveTo(Named("Blue_KeyCard"));
+        MoveTo(Named("ItemPickup_Shotgun"));
+        Take(KeyCode.Alpha2);
         MoveTo(Named("Checkpoint_02_Street"));
         PauseMenu.Instance.ReloadDemoScene();
         Engine.Frame();
         Engine.Frame();
         hud = CanvasManager.Instance;
-        Assert.True(WeaponHandler.Instance.SecondaryPistolIsEnabled() && Named("PistolDub").activeSelf);
+        Assert.Equal(2, Gun.Instance.WeaponIndex);
+        Assert.True(hud.pistolSecondImage.activeSelf && Gun.Instance.HasDoublePistol());
+        Take(KeyCode.Alpha1);
+        Assert.True(Named("PistolDub").activeSelf);
         Assert.True(hud.redKey.activeSelf && hud.blueKey.activeSelf && !hud.greenKey.activeSelf);
         foreach (string passed in new[] { "Red_KeyCard", "Blue_KeyCard", "Checkpoint_01_Door", "Checkpoint_02_Street", "EnemyTrigger_1" })
         {
@@ -294,6 +299,7 @@ public class FlowTests : GameTest
 
         MoveTo(Named("ItemPickup_Pistol"));
         Assert.True(hud.itemPickupScreenEffect.GetComponent<Animator>().GetBool("Effect"));
+        Assert.Equal("50", hud.ammo.text);
         Press(KeyCode.Mouse0);
         Assert.True(hud.pistolImage.activeSelf);
         Assert.Equal(("49", "49"), (hud.ammo.text, hud.pistolAmmo.text));
@@ -323,6 +329,7 @@ public class FlowTests : GameTest
 
         MoveTo(Named("BossFightTrigger"));
         Assert.True(hud.BossUI.activeSelf);
+        Assert.Equal((1f, 1f, 1f), (hud.BossSlider.value, hud.Turret_1_Slider.value, hud.Turret_2_Slider.value));
         hud.UpdateBossHealth(50f);
         hud.Update_Turret_1_Health(96f);
         hud.Update_Turret_2_Health(0f);

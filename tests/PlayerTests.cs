@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -81,6 +82,7 @@ public class PlayerTests : GameTest
         Engine.Hold(KeyCode.LeftShift);
         Engine.Run(0.25f);
         Assert.Equal(-8.5f, Player.position.x, 2);
+        Assert.True(Named("wood_walk").activeSelf);
         Engine.Release(KeyCode.D);
         Engine.Release(KeyCode.LeftShift);
         Engine.Frame();
@@ -245,12 +247,10 @@ public class PlayerTests : GameTest
         Play();
         for (int i = 0; i < 7; i++) Object.Instantiate(Explosion, Player.position, Quaternion.identity);
         Engine.Frame();
-        ItemPickup small = Named("ItemPickup_SmallHealth").GetComponent<ItemPickup>();
-        ItemPickup red = Named("Red_KeyCard").GetComponent<ItemPickup>();
-        ItemPickup shotgun = Named("ItemPickup_ShotgunAmmo").GetComponent<ItemPickup>();
-        Assert.True(small.SmallHealthGameObject.activeSelf && !small.BigHealthGameObject.activeSelf);
-        Assert.True(red.RedKeycard.activeSelf && !red.BlueKeycard.activeSelf);
-        Assert.True(shotgun.AmmoShotgun.activeSelf && !shotgun.AmmoPistol.activeSelf);
+        foreach (var (pickup, model) in new[] { ("ItemPickup_SmallHealth", "SmallHealthGameObject"), ("Red_KeyCard", "RedKeycard"), ("ItemPickup_ShotgunAmmo", "AmmoShotgun") })
+        {
+            Assert.Equal(new[] { model }, Named(pickup).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+        }
 
         var taken = new[]
         {

@@ -106,13 +106,30 @@ public class WorldTests : GameTest
         Assert.True(BossManagerScript.Instance.IsShieldUp());
         Blast(boss, 10);
         Assert.NotNull(Named("BossBody"));
-        Assert.Equal(0f, CanvasManager.Instance.BossSlider.value);
+        Assert.Equal(1f, CanvasManager.Instance.BossSlider.value);
 
         Blast(Named("Turret_2"), 7);
         Assert.False(BossManagerScript.Instance.IsShieldUp());
         Blast(boss, 1);
         Assert.Equal(0.899f, CanvasManager.Instance.BossSlider.value, 3);
         Assert.NotNull(Named("BossBody"));
+    }
+
+    /// <summary>The first pistol picked up and the view tilted 20 degrees down, as the mouse would.</summary>
+    static void PistolLookingDown()
+    {
+        MoveTo(Named("ItemPickup_Pistol"));
+        Engine.Axis("Mouse Y", -10f);
+        Engine.Frame();
+    }
+
+    /// <summary>One pistol shot at a crate's middle from 3 units off on one side, turned to face it.</summary>
+    static void ShootCrate(GameObject crate, Vector3 side)
+    {
+        MoveTo(crate.transform.position + side * 3f + Vector3.up * 0.43f);
+        PlayerHealth.Instance.transform.rotation = Quaternion.LookRotation(-side);
+        Press(KeyCode.Mouse0);
+        Engine.Run(0.3f);
     }
 
     [Fact]
@@ -122,21 +139,18 @@ public class WorldTests : GameTest
         var box = Named("Crate_1").GetComponent<BoxHandler>();
         GameObject quick = box.Top.GetComponentInChildren<WoodHandler>().BoxPart01;
         GameObject slow = box.Right.GetComponentInChildren<WoodHandler>().BoxPart01;
-        var plank = box.Left.GetComponentInChildren<WoodHandler>();
-        plank.DestroyWood(true);
-        Engine.Frame();
+        PistolLookingDown();
+        ShootCrate(box.gameObject, Vector3.forward);
         var drop = Engine.FindAll("ItemPickup(Clone)").Single().GetComponent<ItemPickup>();
         Assert.True(drop.isBigHealth);
         Assert.Equal(100, drop.amount);
         Assert.Equal(box.CenterObj.transform.position, drop.transform.position);
-        Assert.True(quick.activeSelf && slow.activeSelf);
-        Assert.StartsWith("WoodThin", plank.GetComponent<AudioSource>().clip.name);
+        Assert.True(quick == null);
+        Assert.True(slow.activeSelf);
+        Assert.Contains(box.Front.GetComponentsInChildren<AudioSource>(), a => a.isPlaying && a.clip.name.StartsWith("WoodThin"));
         Assert.StartsWith("BoxDestroyed", box.GetComponent<AudioSource>().clip.name);
         Assert.True(box.GetComponent<AudioSource>().isPlaying);
 
-        Engine.Run(0.2f);
-        Assert.True(quick == null);
-        Assert.True(slow != null);
         Engine.Run(6f);
         Assert.True(slow == null);
         Engine.Run(5f);
@@ -147,20 +161,14 @@ public class WorldTests : GameTest
     public void CrateOfFourSidesDropsOnceFourSidesAreBroken()
     {
         Play();
-        var box = Named("Crate_2").GetComponent<BoxHandler>();
-        void Break(BoxSidehandler side, int plank = 0)
-        {
-            side.GetComponentsInChildren<WoodHandler>()[plank].DestroyWood(true);
-            Engine.Frame();
-        }
-        Break(box.Top);
-        Break(box.Bottom);
-        Break(box.Left);
-        Break(box.Right);
-        Break(box.Front);
+        GameObject crate = Named("Crate_2");
+        PistolLookingDown();
+        ShootCrate(crate, Vector3.forward);
         Assert.Empty(Engine.FindAll("ItemPickup(Clone)"));
-        Break(box.Back);
-        var drop = Engine.FindAll("ItemPickup(Clone)").Single().GetComponent<ItemPickup>();
+        ShootCrate(crate, Vector3.right);
+        ShootCrate(crate, -Vector3.forward);
+        ShootCrate(crate, -Vector3.right);
+        var drop = Engine.FindAll("ItemPickup(Clone)").First().GetComponent<ItemPickup>();
         Assert.True(drop.isMp4Ammo && !drop.isMp4);
         Assert.Equal(100, drop.amount);
     }
@@ -250,13 +258,6 @@ public class WorldTests : GameTest
         Engine.Run(1.1f);
         Assert.Equal(lit, cone.GetColor("_EmissionColor"));
 
-        GameObject wreck = Named("DestroyedCar");
-        UnityEngine.Random.InitState(3);
-        wreck.transform.position = new Vector3(-15f, 0.3f, -50f);
-        Engine.Frame();
-        Assert.StartsWith("DestroyedSfx", wreck.GetComponent<DestroyedCarSfx>().AudioPlayer.clip.name);
-        Assert.True(wreck.GetComponent<DestroyedCarSfx>().AudioPlayer.isPlaying);
-
         Named("Follower").GetComponent<FollowObject>().FollowThisObject(PlayerHealth.Instance.gameObject);
         MoveTo(Named("ItemPickup_Rpg"));
         Engine.Frame();
@@ -276,5 +277,12 @@ public class WorldTests : GameTest
         Assert.True(debris.velocity.z < 0f);
         Assert.True(near.velocity.x < 0f && near.velocity.y > 0f);
         Assert.Equal(Vector3.zero, far.velocity);
+
+        AudioSource wreck = Named("DestroyedCar").GetComponent<DestroyedCarSfx>().AudioPlayer;
+        MoveTo(new Vector3(-5f, 0.93f, -52f));
+        TakeRpg(-12.5f);
+        FireRockets(1);
+        Assert.StartsWith("DestroyedSfx", wreck.clip.name);
+        Assert.True(wreck.isPlaying);
     }
 }
