@@ -237,15 +237,15 @@ public class BossManagerScript : MonoBehaviour
             return;
         }
 
-        // Dividing by 1.8 or 1.5 sends drones before the next volley time. For example, with the
-        // volley due at t=100, right drones release after t=55.6 and left drones after t=66.7.
-        // Releases wait until the boss has left its rise (state 2 or later).
-        if (!rightUfosReleased && Time.time > _nextPhaseTime / 1.8f && bossPositionState > 1) {
+        // Drones come 10/1.8 and 10/1.5 seconds into the 10-second phase before the next volley.
+        // For example, with the volley due at t=100, right drones release after t=95.6 and left
+        // drones after t=96.7. Releases wait until the boss has left its rise (state 2 or later).
+        if (!rightUfosReleased && Time.time > _nextPhaseTime - 10f + 10f / 1.8f && bossPositionState > 1) {
             rightUfosReleased = true;
             BossUfoRaiser.CreateRightSideUfo();
         }
  
-        if (!leftUfosReleased && Time.time > _nextPhaseTime / 1.5f && bossPositionState > 1)
+        if (!leftUfosReleased && Time.time > _nextPhaseTime - 10f + 10f / 1.5f && bossPositionState > 1)
         {
             leftUfosReleased = true;
             BossUfoRaiser.CreateLeftSideUfo();

@@ -103,11 +103,12 @@ public class BoxHandler : MonoBehaviour
             }
 
             // The drop appears once back, front, left and right have all broken; top and bottom
-            // are never checked here.
+            // are never checked here. Top is cleared after the drop, so later planks drop nothing.
             if (backDestroyed && frontDestroyed && leftDestroyed && rightDestroyed && Top != null)
             {
                 CreateItem();
                 Top.DestroyAllParts(0.1f);
+                Top = null;
             }
         }
     }

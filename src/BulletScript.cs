@@ -260,6 +260,8 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 			trail.enabled = false;
 			_trailEnabled = true;
 		}
+		_endLife = global::UnityEngine.Time.time + _lifeTime;
+		isActive = true;
 	}
 
 	public void Fire(global::UnityEngine.CharacterController character, byte weaponType, global::UnityEngine.Vector3 fw)
@@ -312,7 +314,10 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			_rb.AddForce(character.velocity);
+			if (character != null)
+			{
+				_rb.AddForce(character.velocity);
+			}
 			// VelocityChange ignores mass: type 1 or 3 gains 100 units/s, type 4 gains 30, other
 			// types gain 5.
 			_rb.AddForce(vector * num, global::UnityEngine.ForceMode.VelocityChange);
@@ -330,8 +335,8 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// The checks are not exclusive and Destroy is deferred, so one contact can run several blocks
-	/// below.
+	/// Destroy is deferred, so each block that destroys the projectile returns at once; otherwise a
+	/// later block would spawn its effects again.
 	/// </summary>
 	private void OnTriggerEnter(global::UnityEngine.Collider other)
 	{
@@ -356,6 +361,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
 			}
 			global::UnityEngine.Object.Destroy(base.gameObject);
+			return;
 		}
 		if (other.gameObject.name.StartsWith("EnemyRanger"))
 		{
@@ -370,6 +376,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
 			}
 			global::UnityEngine.Object.Destroy(base.gameObject);
+			return;
 		}
 		// Only types 1 and 4 are handled here. Other types fall through to the checks below.
 		if (other.gameObject.name == "Mechwarrior")
@@ -380,6 +387,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
 				other.GetComponent<global::MechAI>().TakeDamage(40f);
 				global::UnityEngine.Object.Destroy(base.gameObject);
+				return;
 			}
 			if (_weaponType == 1)
 			{
@@ -387,6 +395,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 				RicochetSfx.Instance.PlayAudio();
 				other.GetComponent<global::MechAI>().TakeDamage(5f);
 				global::UnityEngine.Object.Destroy(base.gameObject);
+				return;
 			}
 		}
 		if (other.gameObject.name.StartsWith("Glass"))
@@ -397,6 +406,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
 			}
 			global::UnityEngine.Object.Destroy(base.gameObject);
+			return;
 		}
 		// Any weapon type is destroyed on this layer.
 		if (other.gameObject.layer == 11)
@@ -412,6 +422,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
 			}
 			global::UnityEngine.Object.Destroy(base.gameObject);
+			return;
 		}
 		// Everything not listed here stops the projectile. Anything bullets must pass through
 		// (pickups, triggers, other projectiles) has to be excluded here by exact name, prefix or

@@ -105,12 +105,12 @@ public class CheckpointManager : MonoBehaviour
         );
     }
     /// <summary>
-    /// Clears the checkpoint only; the progress fields reset only if no checkpoint has been saved,
-    /// since InitValues returns early otherwise.
+    /// Clears the checkpoint and resets the progress fields for a new game.
     /// </summary>
     public void SetDefault()
     {
         _currentCheckpoint = Checkpoints.None;
+        _checkpointEnabled = false;
         InitValues();
     }
 
@@ -423,8 +423,8 @@ public class CheckpointManager : MonoBehaviour
        
     }
     /// <summary>
-    /// Each later checkpoint turns off every encounter before it. The market checkpoint also fires
-    /// the mech door trigger so that area is in its opened state.
+    /// Each later checkpoint turns off every encounter before it. The market checkpoint and those
+    /// after it also fire the mech door trigger so that area is in its opened state.
     /// </summary>
     void DisableEnemyTriggers()
     {
@@ -438,14 +438,14 @@ public class CheckpointManager : MonoBehaviour
                     DisableObject(element, "EnemyTrigger_1");
                 }
 
-                if (_currentCheckpoint == Checkpoints._03_InsideGarage)
+                if (_currentCheckpoint == Checkpoints._03_InsideGarage || _currentCheckpoint == Checkpoints._04_InsideHiddenRoom)
                 {
                     DisableObject(element, "EnemyTrigger_1");
                     DisableObject(element, "GarageTrigger");
                     DisableObject(element, "Garage_Doors");
                 }
 
-                if (_currentCheckpoint == Checkpoints._05_InsideMarket)
+                if (_currentCheckpoint >= Checkpoints._05_InsideMarket)
                 {
                     DisableObject(element, "EnemyTrigger_1");
                     DisableObject(element, "GarageTrigger");
@@ -461,7 +461,7 @@ public class CheckpointManager : MonoBehaviour
 
     /// <summary>
     /// Hides checkpoint triggers already passed so they cannot save again. Only the first three
-    /// checkpoints are handled here.
+    /// checkpoint triggers are named here; every later checkpoint hides all three.
     /// </summary>
     void DisableCheckpointTriggers()
     {
@@ -490,7 +490,7 @@ public class CheckpointManager : MonoBehaviour
                     }
                 }
                 
-                if (_currentCheckpoint == Checkpoints._03_InsideGarage)
+                if (_currentCheckpoint >= Checkpoints._03_InsideGarage)
                 {
                     if (element.gameObject.name == "Checkpoint_01_Door")
                     {

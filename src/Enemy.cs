@@ -45,9 +45,9 @@ public class Enemy : MonoBehaviour
         if (IsNewEnemy)
         {
             EnemyMeshRenderer.material = EnemyNewMaterial;
-            PointLightObj.color        = new Color(70, 59, 20, 100);
-            SpriteRenderer01.color     = new Color(255, 255, 255, 255);
-            SpriteRenderer02.color     = new Color(255, 255, 255, 255);
+            PointLightObj.color        = new Color32(70, 59, 20, 100);
+            SpriteRenderer01.color     = new Color32(255, 255, 255, 255);
+            SpriteRenderer02.color     = new Color32(255, 255, 255, 255);
         }
     }
 

@@ -85,11 +85,10 @@ public class EnemyAI : MonoBehaviour
 
     private void MoveAlongPath()
     {
-        // The distance tested is to the player, not to the current corner, so a corner is only
-        // advanced once the player is within 1 unit (squared distance 1.0).
+        // The next corner is taken once the current one is within 1 unit (squared distance 1.0).
         if (_hasPath)
         {
-            _currentDistance = (playersTransform.position - transform.position).sqrMagnitude;
+            _currentDistance = (_currentDestination - transform.position).sqrMagnitude;
             if (_currentDistance > 1.0f)
             {
                 // _direction is not normalized, so the step speed grows with the distance to the

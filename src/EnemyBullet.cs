@@ -61,7 +61,7 @@ public class EnemyBullet : MonoBehaviour
 
             Renderer rend = BulletObject.GetComponent<MeshRenderer>();
             // Color components above 1 are HDR values, so 255 gives a very bright red.
-            rend.material.SetColor("_MainTex", new Color(255f, 0f, 0f, 1.0f));
+            rend.material.color = new Color(255f, 0f, 0f, 1.0f);
             rend.material.SetColor("_EmissionColor", new Color(255f, 0f, 0f, 1.0f));
 
             var col = ParticleSystem.main;

@@ -626,13 +626,14 @@ public class Gun : MonoBehaviour
         {
             ammo += amount;
             // pickup may be null when a weapon is granted without a world object; ammo is still
-            // added.
+            // added. A pickup taken here is cleared, so the pistol branches below skip it.
             if (pickup != null)
             {
                 Destroy(pickup);
                 CanvasManager.Instance.ItemPickupAnimation();
                 ItemPickupSoundEffects.Instance.Play_Weapon();
                 Vocal.Instance.PlayItemPickupVocal();
+                pickup = null;
             }
 
         }
@@ -769,7 +770,7 @@ public class Gun : MonoBehaviour
         }
         else
         {
-            nextTimeToFire = Time.time * (1f / shotgunFireRate);
+            nextTimeToFire = Time.time + 1f / shotgunFireRate;
             WeaponHandler.Instance.GrenadeShoot();
             AnimationEventHandler.IsAnimationRunning = true;
             SubstractCurrentAmmo();
@@ -846,7 +847,7 @@ public class Gun : MonoBehaviour
             else
             {
 
-                nextTimeToFire = Time.time * (1f / shotgunFireRate);
+                nextTimeToFire = Time.time + 1f / shotgunFireRate;
 
                 WeaponHandler.Instance.ShotgunShoot();
 
@@ -869,7 +870,7 @@ public class Gun : MonoBehaviour
             else
             {
 
-                nextTimeToFire = Time.time * (1f / shotgunFireRate);
+                nextTimeToFire = Time.time + 1f / shotgunFireRate;
 
                 WeaponHandler.Instance.RpgShoot();
 

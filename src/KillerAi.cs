@@ -127,15 +127,15 @@ public class KillerAI : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps toward the current corner each frame but measures distance to the player, so the next
-    /// corner is taken only when the player is within 1 unit (squared distance 1).
+    /// Steps toward the current corner each frame; the next corner is taken once the current one
+    /// is within 1 unit (squared distance 1).
     /// </summary>
     private void MoveAlongPath()
     {
         if (_hasPath)
         {
 
-            _currentDistance = (playersTransform.position - this.transform.position).sqrMagnitude;
+            _currentDistance = (_currentDestination - this.transform.position).sqrMagnitude;
 
             if (_currentDistance > 1)
             {
@@ -173,6 +173,9 @@ public class KillerAI : MonoBehaviour
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
+        // Already dead this frame: Destroy is deferred, so later contacts are ignored.
+        if (_health < 1) return;
+
         if (other.name == "Rpg_Bullet")
         {
             _health -= 10.1f;

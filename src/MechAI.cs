@@ -194,9 +194,8 @@ public class MechAI : MonoBehaviour
         if (_hasPath)
         {
 
-            // As in KillerAI, the corner advances only when the player is within 1 unit, not when
-            // the corner is reached.
-            _currentDistance = (playersTransform.position - this.transform.position).sqrMagnitude;
+            // The next corner is taken once the current one is within 1 unit.
+            _currentDistance = (_currentDestination - this.transform.position).sqrMagnitude;
 
             if (_currentDistance > 1)
             {
@@ -299,12 +298,12 @@ public class MechAI : MonoBehaviour
             enemyNavMeshAgent.isStopped = true;
         }
 
-        // Unstops the agent here even though GunShootStart and RocketGunShootStart stop it.
+        // Keeps the agent stopped while shooting, as GunShootStart and RocketGunShootStart do.
         if (isShooting && shoot_end > Time.time)
         {
             RotateToPlayer();
             Shoot();
-            enemyNavMeshAgent.isStopped = false;
+            enemyNavMeshAgent.isStopped = true;
         }
         if (isWalking)
         {

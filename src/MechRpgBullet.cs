@@ -18,13 +18,14 @@ public class MechRpgBullet : MonoBehaviour
     // Start is called once before the first execution of Update after the MonoBehaviour is created
     void Start()
     {
+        // MechRocketHandler launches the rocket without Fire, so its 100 s lifetime starts here.
+        _endLife = Time.time + 100f;
+        isActive = true;
     }
 
     // Update is called once per frame
     void Update()
     {
-        // isActive starts false and is never set here, so this timed destroy does not run unless
-        // isActive is set elsewhere.
         if (isActive && Time.time >= _endLife)
         {
             Destroy(gameObject);
@@ -81,11 +82,11 @@ public class MechRpgBullet : MonoBehaviour
 
             var tmp2 = Instantiate(ToonExplosion, this.transform.position, Quaternion.identity);
             Destroy(gameObject);
+            return;
         }
 
         // The exclusions keep projectiles, mechs, explosion spheres, pickups and door triggers
-        // from setting off the rocket; if layer 11 already exploded, this can spawn a second
-        // explosion in the same call.
+        // from setting off the rocket.
         if (other.gameObject.name != "Rpg_Bullet" && other.gameObject.name != "Mechwarrior" &&
                    other.gameObject.name != "Mechwarrior (1)" && other.gameObject.name != "Mechwarrior (2)" && other.gameObject.name != "Mechwarrior (3)" &&
                    other.gameObject.name != "Mechwarrior (4)" && other.gameObject.name != "Bullet" && other.gameObject.name != "Flame" &&

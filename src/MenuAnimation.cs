@@ -19,13 +19,12 @@ public class MenuAnimation : MonoBehaviour
     private Image _titleBackgroundGlowImage;
     
     /// <summary>
-    /// Byte fields with a step of 3 can wrap: 254+3 becomes 1 and 2-3 becomes 255, so the limit
-    /// checks below only sometimes see the edge.
+    /// Alpha values step by 3 and are held to 0..255 by the limit checks below.
     /// </summary>
-    private byte _glowValue = 10;
+    private int _glowValue = 10;
     private bool _glowIsAdd = true;
     
-    private byte _outlineValue = 10;
+    private int _outlineValue = 10;
     private bool _outlineIsAdd = true;
 
     private bool _titleIsActive;

@@ -188,12 +188,15 @@ public class MusicHandler : MonoBehaviour
 
         if (_moveState == 1)
         {
-            // _nextMoveTime is reset here but never gates the change, so volume moves 0.1 every
-            // frame.
+            // Volume moves 0.1 once every _timeStep seconds.
             if (Time.time > _nextMoveTime)
             {
                 _nextMoveTime = Time.time + _timeStep;
 
+            }
+            else
+            {
+                return;
             }
 
             if (AudioPlayer.volume < _minVolume)
@@ -209,7 +212,7 @@ public class MusicHandler : MonoBehaviour
             return;
         }
 
-        // No return after state 2 switches to 3, so raising starts in the same frame.
+        // No return after state 2 switches to 3; raising starts one _timeStep later.
         if (_moveState == 2)
         {
             if (Time.time > _speechEndTime)
@@ -230,6 +233,10 @@ public class MusicHandler : MonoBehaviour
                 _nextMoveTime = Time.time + _timeStep;
 
             }
+            else
+            {
+                return;
+            }
 
             if (AudioPlayer.volume > _maxVolume)
             {
@@ -249,15 +256,16 @@ public class MusicHandler : MonoBehaviour
         {
             if(Time.time > _nextTime)
             {
-                // Volume rises 0.08 per second; the step is added even on the clamping pass, so it
-                // ends one step above _maxVolume.
+                // Volume rises 0.08 per second until it passes _maxVolume, which it then takes.
                 if (AudioPlayer.volume > _maxVolume)
                 {
                     AudioPlayer.volume = _maxVolume;
                     _fadeIn = false;
                 }
-
-                AudioPlayer.volume += _step;
+                else
+                {
+                    AudioPlayer.volume += _step;
+                }
                 _nextTime = Time.time + 1;
             }                
         }

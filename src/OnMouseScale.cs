@@ -22,13 +22,13 @@ public class OnMouseScale : MonoBehaviour
     /// </summary>
     public void PointerEnter()
     {
-        transform.localScale = new Vector2(XScale * 1.2f, YScale * 1.2f);
+        transform.localScale = new Vector3(XScale * 1.2f, YScale * 1.2f, transform.localScale.z);
         AudioPlayer.Stop();
         AudioPlayer.Play();
     }
     public void PointerExit()
     {
         //  back to maxSize
-        transform.localScale = new Vector2(XScale, YScale);
+        transform.localScale = new Vector3(XScale, YScale, transform.localScale.z);
     }
 }

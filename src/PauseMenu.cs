@@ -117,6 +117,7 @@ public class PauseMenu : MonoBehaviour
     {
         // Restores normal time first, otherwise the menu scene would load frozen.
         Time.timeScale = 1;
+        IsPaused = false;
         if (MusicHandler.Instance != null)
         {
             MusicHandler.Instance.StopMusic();

@@ -205,6 +205,10 @@ public class PlayerFootSteps : MonoBehaviour
                 }
                 else
                 {
+                    // The old surface's loops go back to normal pitch; Update sets the new ones.
+                    _walk.GetComponent<AudioSource>().pitch = 1.0f;
+                    _run.GetComponent<AudioSource>().pitch = 1.0f;
+                    _walkIsSlowDown = _runIsSlowDown = false;
                     _walk = walk;
                     _run = run;
 

@@ -189,6 +189,8 @@ public class PlayerInventory : MonoBehaviour
             {
                 isBulletTime = false;
                 TimeManager.Instance.StopSlowMotion();
+                motionBlur.intensity.value = 0.312f;
+                chromaticAberration.intensity.value = 0.082f;
             }
             return;
         }
@@ -200,6 +202,8 @@ public class PlayerInventory : MonoBehaviour
             boosterAmount = 0;
             isBulletTime = false;
             TimeManager.Instance.StopSlowMotion();
+            motionBlur.intensity.value = 0.312f;
+            chromaticAberration.intensity.value = 0.082f;
             return;
         }
 
@@ -215,8 +219,8 @@ public class PlayerInventory : MonoBehaviour
             isBulletTime = false;
             TimeManager.Instance.StopSlowMotion();
             Debug.Log("Stop Slow Mo");
-            // Turning slow motion off with F sets fixed effect strengths; stopping because of
-            // death or an empty booster leaves the effects as they were.
+            // Turning slow motion off, with F, at death or with an empty booster, sets fixed effect
+            // strengths.
             motionBlur.intensity.value = 0.312f;
             chromaticAberration.intensity.value = 0.082f;
             return;

@@ -11,8 +11,8 @@ public class PlayerMove : MonoBehaviour {
     float crouchRadius = 0.3f;
     float standingHeightY = 2f; //taille du controller quand il est debout
     float chrouchSpeed = 5f; //vitesse d'accroupissement (ou plutôt animation de l'accroupissement)
-    float myGravity = -3f;
-    float jumpHeight = 0.3f;
+    float myGravity = -30f;
+    float jumpHeight = 3f;
     /// <summary>
     /// Movement starts blocked until UnblockPlayerMove is called.
     /// </summary>
@@ -146,7 +146,7 @@ public class PlayerMove : MonoBehaviour {
         if (myCC.isGrounded && !isCrouching) {
             if (Input.GetButtonDown("Jump")) {
                 Vocal.Instance.PlayAudioJump();
-                // Speed needed to reach jumpHeight: sqrt(0.3 * -2 * -3) ≈ 1.34 upward.
+                // Speed needed to reach jumpHeight: sqrt(3 * -2 * -30) ≈ 13.4 upward.
                 jumpVelocity.y = Mathf.Sqrt(jumpHeight * -2f * myGravity);
                 jumpingState = 1;
             } else {
@@ -246,8 +246,9 @@ public class PlayerMove : MonoBehaviour {
 
     void MovePlayer() {
         // Gravity builds every frame; when grounded, GetInput resets the vertical speed to zero.
+        // Only the input is scaled by the movement speed.
         jumpVelocity.y += myGravity * Time.deltaTime;
-        movementVector = inputVector + (Vector3.up * jumpVelocity.y);
+        movementVector = inputVector;
 
         if (isCrouching) {
             HandleCrounch();
@@ -256,9 +257,9 @@ public class PlayerMove : MonoBehaviour {
         }
 
         if (isCrouching) {
-            myCC.Move(movementVector * chrouchingMovementSpeed * Time.deltaTime);
-            // Returning early skips the camera animator update, so while crouching the walk bob is
-            // cleared only by the else branch below, which this return bypasses.
+            myCC.Move((movementVector * chrouchingMovementSpeed + Vector3.up * jumpVelocity.y) * Time.deltaTime);
+            // The walk bob is cleared here, since this return skips the camera animator update below.
+            camAnim.SetBool("isWalking", false);
             return;
         } else {
             if (isRunning) {
@@ -267,7 +268,7 @@ public class PlayerMove : MonoBehaviour {
                 playerSpeed = 10f;
             }
 
-            myCC.Move(movementVector * playerSpeed * Time.deltaTime);
+            myCC.Move((movementVector * playerSpeed + Vector3.up * jumpVelocity.y) * Time.deltaTime);
         }
 
         if(!isCrouching){

@@ -20,6 +20,7 @@ public class SimpleAudioPlayer : MonoBehaviour
     {
 
         AudioPlayer = GetComponent<AudioSource>();
+        audioCount = 0;
         if (Audio_1 != null)
         {
             audioCount++;

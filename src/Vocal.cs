@@ -120,7 +120,10 @@ public class Vocal : MonoBehaviour
 
     public void PlayTpsReport()
     {
-        // These event lines ignore isAudioPlaying and interrupt any line that is playing.
+        // These event lines ignore isAudioPlaying and interrupt any line that is playing, pending
+        // kill quote and finish timer included.
+        _playQuote = false;
+        CancelInvoke("AudioFinished");
         AudioPlayer.Stop();
         AudioPlayer.clip = E_TPS_Report;
         float clipLength = E_TPS_Report.length;
@@ -136,6 +139,8 @@ public class Vocal : MonoBehaviour
 
     public void PlayMyGunIsBigger()
     {
+        _playQuote = false;
+        CancelInvoke("AudioFinished");
         AudioPlayer.Stop();
         AudioPlayer.clip = E_My_Guns_Bigger;
         float clipLength = E_My_Guns_Bigger.length;
@@ -157,6 +162,8 @@ public class Vocal : MonoBehaviour
         }
 
         _isBossQuotePlaying = true;
+        _playQuote = false;
+        CancelInvoke("AudioFinished");
         AudioPlayer.Stop();
         AudioPlayer.clip = Q_Wrong_Planet;
         float clipLength = Q_Wrong_Planet.length;

@@ -152,6 +152,7 @@ public class EnemyTests : GameTest
         MoveTo(mech.transform.position + new Vector3(0f, -0.5f, 20f));
         Engine.Run(0.1f);
         Assert.Equal(1, ai.RocketAnimator.GetInteger("Shoot"));
+        Named("Wall").transform.position = mech.transform.position + new Vector3(0f, 0f, 18f);
         Engine.AnimationEvent(Named("RocketArm"), "ShootRocket", "LEFT");
         Assert.Single(Engine.FindAll("MechRocket(Clone)"));
         Engine.Run(0.6f);

@@ -92,6 +92,15 @@ public class FlowTests : GameTest
         Vector3 position = PlayerHealth.Instance.transform.position;
         Assert.Equal(-26.26f, position.x, 2);
         Assert.Equal(-71.3f, position.z, 2);
+
+        CheckpointManager.Instance.SaveCheckpoint(Checkpoints._06_RoofTop);
+        PauseMenu.Instance.ReloadDemoScene();
+        Engine.Run(0.3f);
+        foreach (string passed in new[] { "Checkpoint_01_Door", "Checkpoint_02_Street", "EnemyTrigger_1", "GarageTrigger", "Garage_Doors" })
+        {
+            Assert.False(Named(passed).activeSelf, passed);
+        }
+        Assert.Empty(Engine.FindAll("Trigger_Mech_Door"));
     }
 
     [Fact]
@@ -130,6 +139,7 @@ public class FlowTests : GameTest
         Engine.Frame();
         Assert.Equal("Menu", Scene);
         Assert.Equal(1f, Time.timeScale);
+        Assert.False(PauseMenu.IsPaused);
     }
 
     [Fact]
@@ -146,11 +156,11 @@ public class FlowTests : GameTest
         Engine.Run(1f);
         Assert.Equal(0.08f, music.volume, 3);
         Engine.Run(9.5f, 0.1f);
-        Assert.Equal(0.729f, music.volume, 3);
+        Assert.Equal(0.649f, music.volume, 3);
 
         handler.FadeOut();
         Engine.Run(1.1f, 0.1f);
-        Assert.Equal(0.649f, music.volume, 3);
+        Assert.Equal(0.569f, music.volume, 3);
         Engine.Run(9.5f, 0.1f);
         Assert.Equal(0f, music.volume);
 
@@ -164,7 +174,7 @@ public class FlowTests : GameTest
         Engine.Run(4.2f, 0.1f);
         Assert.True(music.isPlaying);
         Engine.Run(13f, 0.1f);
-        Assert.Equal(0.729f, music.volume, 3);
+        Assert.Equal(0.649f, music.volume, 3);
 
         MoveTo(Named("BossFightTrigger"));
         Assert.True(music.isPlaying && music.clip.name == "BossMusic" && music.volume == 0f);
@@ -183,22 +193,23 @@ public class FlowTests : GameTest
         MusicHandler handler = MusicHandler.Instance;
         AudioSource music = handler.AudioPlayer;
         handler.SpeechAdd(0f); // ends ducking left over by earlier tests
-        Engine.Run(10f);
-        Assert.Equal(0.48f, music.volume, 3);
+        Engine.Run(14f);
+        Assert.Equal(0.649f, music.volume, 3);
 
-        handler.SpeechAdd(0.4f);
-        Engine.Frame();
-        Assert.Equal(0.38f, music.volume, 3);
-        Engine.Frame();
-        Engine.Frame();
+        // Frames of 0.04 s: a 0.1 s step comes every third frame.
+        handler.SpeechAdd(1f);
+        Engine.Frame(0.04f);
+        Assert.Equal(0.549f, music.volume, 3);
+        Engine.Run(0.08f, 0.04f);
+        Assert.Equal(0.549f, music.volume, 3);
+        Engine.Run(0.68f, 0.04f);
         Assert.Equal(0.329f, music.volume, 3);
-        Engine.Run(0.25f);
         handler.SpeechAdd(0.3f);
-        Engine.Frame();
+        Engine.Frame(0.04f);
         Assert.Equal(0.229f, music.volume, 3);
-        Engine.Run(0.25f);
+        Engine.Run(0.36f, 0.04f);
         Assert.Equal(0.329f, music.volume, 3);
-        Engine.Run(0.15f);
+        Engine.Run(0.6f, 0.04f);
         Assert.Equal(0.649f, music.volume, 3);
     }
 
@@ -236,9 +247,9 @@ public class FlowTests : GameTest
         MoveTo(Named("VoiceTrigger_TpsReport"));
         Assert.True(voice.isPlaying && voice.clip.name == "E_TPS_Report");
         Assert.Empty(Engine.FindAll("VoiceTrigger_TpsReport"));
-        Engine.Run(0.15f);
+        Engine.Run(0.6f);
         Assert.Equal(0.329f, music.volume, 3);
-        Engine.Run(1f);
+        Engine.Run(0.55f);
         BossManagerScript.Instance.Railgun1Destroyed();
         Assert.Contains(voice.clip.name, new[] { "Q_HastalaVista", "Q_Rest_In_Pieces", "Q_Too_Easy", "Q_Thats_Gotta_Hurt" });
         Vocal.Instance.PlayBossDiedDialog();

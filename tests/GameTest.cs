@@ -16,6 +16,8 @@ public abstract class GameTest : IDisposable
     {
         Scenes.Install();
         Engine.Reset();
+        // Time starts again at zero, so the music's static step timer does too.
+        typeof(MusicHandler).GetField("_nextMoveTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
         UnityEngine.Random.InitState(1);
         Load("Menu");
     }

@@ -19,6 +19,12 @@ public class MenuTests : GameTest
         Color glow = Named("TitleBackgroundGlow").GetComponent<Image>().color;
         Engine.Frame();
         Assert.NotEqual(glow.a, Named("TitleBackgroundGlow").GetComponent<Image>().color.a);
+        for (int i = 0; i < 100; i++)
+        {
+            float before = Named("TitleBackgroundGlow").GetComponent<Image>().color.a;
+            Engine.Frame();
+            Assert.InRange(Mathf.Abs(Named("TitleBackgroundGlow").GetComponent<Image>().color.a - before), 0f, 3.5f / 255f);
+        }
 
         GameObject play = Named("PlayButton");
         play.GetComponent<OnMouseScale>().PointerEnter();

@@ -102,6 +102,7 @@ public class PlayerTests : GameTest
         Engine.Run(1f);
         var controller = Health.GetComponent<CharacterController>();
         Assert.Equal(0.01f, controller.height, 3);
+        Assert.False(camera.GetBool("isWalking"));
         float z = Player.position.z;
         Engine.Run(0.5f);
         Assert.Equal(z - 1f, Player.position.z, 2);
@@ -118,6 +119,22 @@ public class PlayerTests : GameTest
         Assert.True(Sound("Vocal").isPlaying);
         Engine.Run(1.5f);
         Assert.Equal(ground, Player.position.y, 1);
+        Engine.Hold(KeyCode.LeftShift);
+        Press(KeyCode.Space);
+        Engine.Run(0.42f);
+        Assert.Equal(ground + 3f, Player.position.y, 0);
+        Engine.Release(KeyCode.LeftShift);
+        Engine.Run(1.5f);
+
+        MoveTo(Named("ItemPickup_Booster"));
+        MoveTo(new Vector3(-1f, 0.93f, -14.1f));
+        Press(KeyCode.F);
+        Engine.Hold(KeyCode.W);
+        Engine.Run(0.1f);
+        Assert.Equal(0.5f, Sound("wood_walk").pitch);
+        MoveTo(new Vector3(-15f, 0.93f, -30f));
+        Engine.Frame();
+        Assert.Equal((0.5f, 1f), (Sound("dirt_walk").pitch, Sound("wood_walk").pitch));
     }
 
     [Fact]

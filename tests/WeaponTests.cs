@@ -150,8 +150,8 @@ public class WeaponTests : GameTest
         Assert.Equal(WeaponHandler.Instance.RpgSound, WeaponAudio.clip);
         Engine.Run(1f);
         Assert.True(soldier == null);
-        Assert.NotEmpty(Engine.FindAll("ToonExplosion(Clone)"));
-        Assert.NotEmpty(Engine.FindAll("NormalExplosion(Clone)"));
+        Assert.Single(Engine.FindAll("ToonExplosion(Clone)"));
+        Assert.Single(Engine.FindAll("NormalExplosion(Clone)"));
 
         Engine.AnimationEvent(Named("Rpg"), "AnimationEndEvevnt");
         Press(KeyCode.Mouse1);
@@ -280,6 +280,8 @@ public class WeaponTests : GameTest
         Engine.Run(0.3f);
         Assert.True(Assert.Single(Engine.FindAll("Bullet(Clone)")).transform.position.z < -20f);
         Assert.Single(Engine.FindAll("Spark(Clone)"));
+        Engine.Run(50f, 0.5f);
+        Assert.Empty(Engine.FindAll("Bullet(Clone)"));
     }
 
     [Fact]

@@ -29,8 +29,8 @@ public class WorldTests : GameTest
         {
             Press(KeyCode.Mouse0);
             Engine.AnimationEvent(Named("Rpg"), "AnimationEndEvevnt");
+            Engine.Run(0.5f);
         }
-        Engine.Run(0.5f);
     }
 
     /// <summary>The game's explosion set off at a target, one per frame, as rocket blasts would be.</summary>
@@ -59,7 +59,13 @@ public class WorldTests : GameTest
         Assert.Equal("EngineLoopSound", BossAudio.Instance.AudioPlayer.clip.name);
 
         MoveTo(new Vector3(-70f, 28.25f, -203f));
-        Engine.Run(9.8f);
+        TakeRpg(3f);
+        FireRockets(5);
+        Assert.NotNull(Named("Railgun_1"));
+        Assert.InRange(CanvasManager.Instance.Turret_1_Slider.value, 0.01f, 0.2f);
+        Take(KeyCode.Alpha3); // the Rpg's marker zone in front would catch the turret's shots
+
+        Engine.Run(9.9f - Time.time);
         Assert.False(Named("Railgun_1").GetComponent<Animator>().GetBool("Shoot"));
         Engine.Run(0.5f);
         Assert.True(Named("Railgun_1").GetComponent<Animator>().GetBool("Shoot"));
@@ -67,11 +73,8 @@ public class WorldTests : GameTest
         Assert.StartsWith("Turret", BossAudio.Instance.AudioAdditionalPlayer.clip.name);
         Assert.True(PlayerHealth.Instance.GetArmor() < 100);
         Assert.True(ship.transform.position.y > 70f);
-        TakeRpg(3f);
 
-        FireRockets(5);
-        Assert.NotNull(Named("Railgun_1"));
-        Assert.InRange(CanvasManager.Instance.Turret_1_Slider.value, 0.01f, 0.2f);
+        TakeRpg();
         FireRockets(2);
         Assert.Empty(Engine.FindAll("Railgun_1"));
         MoveTo(new Vector3(-40f, 28.25f, -203f));
@@ -79,6 +82,8 @@ public class WorldTests : GameTest
         Assert.Empty(Engine.FindAll("Railgun_2"));
 
         Engine.Run(16f - Time.time);
+        Assert.Single(Engine.FindAll("UfoEnemy(Clone)"));
+        Engine.Run(1f);
         Assert.Equal(2, Engine.FindAll("UfoEnemy(Clone)").Length);
         Assert.Equal("MoveAwaySound", BossAudio.Instance.AudioAdditionalPlayer.clip.name);
         Assert.True(ship.transform.position.x < 50f);
@@ -168,7 +173,7 @@ public class WorldTests : GameTest
         ShootCrate(crate, Vector3.right);
         ShootCrate(crate, -Vector3.forward);
         ShootCrate(crate, -Vector3.right);
-        var drop = Engine.FindAll("ItemPickup(Clone)").First().GetComponent<ItemPickup>();
+        var drop = Engine.FindAll("ItemPickup(Clone)").Single().GetComponent<ItemPickup>();
         Assert.True(drop.isMp4Ammo && !drop.isMp4);
         Assert.Equal(100, drop.amount);
     }

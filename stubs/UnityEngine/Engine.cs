@@ -415,6 +415,8 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float time) => _invokes.Add((owner, method, Time.time + time));
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method) => _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.method == method);
+
         static void RunInvokes()
         {
             foreach (var call in _invokes.Where(i => i.time <= Time.time).ToList())

@@ -310,6 +310,11 @@ namespace UnityEngine
         /// </summary>
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 
+        /// <summary>
+        /// Drops the pending Invoke calls of the named method.
+        /// </summary>
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+
         internal override Component CloneFor(GameObject owner)
         {
             var copy = (MonoBehaviour)Activator.CreateInstance(GetType(), true);
