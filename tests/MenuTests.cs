@@ -16,14 +16,15 @@ public class MenuTests : GameTest
         Assert.True(Named("TitleText").activeSelf);
         Assert.True(Cursor.visible);
 
-        Color glow = Named("TitleBackgroundGlow").GetComponent<Image>().color;
+        Image glowImage = Named("TitleBackgroundGlow").GetComponent<Image>();
+        Color glow = glowImage.color;
         Engine.Frame();
-        Assert.NotEqual(glow.a, Named("TitleBackgroundGlow").GetComponent<Image>().color.a);
+        Assert.NotEqual(glow.a, glowImage.color.a);
         for (int i = 0; i < 100; i++)
         {
-            float before = Named("TitleBackgroundGlow").GetComponent<Image>().color.a;
+            float before = glowImage.color.a;
             Engine.Frame();
-            Assert.InRange(Mathf.Abs(Named("TitleBackgroundGlow").GetComponent<Image>().color.a - before), 0f, 3.5f / 255f);
+            Assert.InRange(Mathf.Abs(glowImage.color.a - before), 0f, 3.5f / 255f);
         }
 
         GameObject play = Named("PlayButton");
