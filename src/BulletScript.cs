@@ -5,7 +5,7 @@ using UnityEngine;
 /// from the MP4 follow and 4 from the RPG. Type 2 gets random spread. Type 4 spawns explosions on
 /// impact and type 1 spawns sparks.
 /// </summary>
-public class BulletScript : global::UnityEngine.MonoBehaviour
+public class BulletScript : MonoBehaviour
 {
 	private float _lifeTime = 1f;
 
@@ -17,37 +17,37 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 
 	private bool isActive;
 
-	private global::UnityEngine.Rigidbody _rb;
+	private Rigidbody _rb;
 
 	private byte _weaponType = 1;
 
-	public global::UnityEngine.GameObject NormalExplosion;
+	public GameObject NormalExplosion;
 
-	public global::UnityEngine.GameObject ToonExplosion;
+	public GameObject ToonExplosion;
 
-	public global::UnityEngine.GameObject Spark;
+	public GameObject Spark;
 
 	private float _currentForce = 100f;
 
 	private bool _followEnemyTarget;
 
-	private global::UnityEngine.Transform _enemyTarget;
+	private Transform _enemyTarget;
 
-	private global::UnityEngine.Vector3 _followPos;
+	private Vector3 _followPos;
 
 	private float _trailEnableTime;
 
 	private bool _trailEnabled;
 
-	private global::UnityEngine.TrailRenderer trail;
+	private TrailRenderer trail;
 
 	private bool _dataAvailable;
 
-	private global::UnityEngine.Transform _bullethole;
+	private Transform _bullethole;
 
-	private global::UnityEngine.Transform _targetTransform;
+	private Transform _targetTransform;
 
-	private global::UnityEngine.CharacterController _char;
+	private CharacterController _char;
 
 	private void Start()
 	{
@@ -57,7 +57,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 	{
 		// The trail stays off for 0.04 s after FireExt, so the jump to _bullethole in the first
 		// Update is not drawn as a streak.
-		if (trail != null && _trailEnabled && global::UnityEngine.Time.time > _trailEnableTime)
+		if (trail != null && _trailEnabled && Time.time > _trailEnableTime)
 		{
 			trail.enabled = true;
 			_trailEnabled = false;
@@ -71,32 +71,32 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 			{
 				if (_rb == null)
 				{
-					_rb = GetComponent<global::UnityEngine.Rigidbody>();
+					_rb = GetComponent<Rigidbody>();
 				}
 				_dataAvailable = false;
-				base.transform.position = _bullethole.position;
+				transform.position = _bullethole.position;
 				_rb.transform.LookAt(_targetTransform.position);
-				global::UnityEngine.Vector3 vector = _rb.transform.forward;
+				Vector3 direction = _rb.transform.forward;
 				// Default ForceMode.Force applies the shooter's velocity as a one-step force, not
 				// as an impulse.
 				_rb.AddForce(_char.velocity);
 				if (_weaponType == 1)
 				{
-					_rb.AddForce(vector * _currentForce, global::UnityEngine.ForceMode.Impulse);
+					_rb.AddForce(direction * _currentForce, ForceMode.Impulse);
 				}
 				if (_weaponType == 2)
 				{
-					// The integer Range excludes the max, so num is -20..19. For num = 15 the
+					// The integer Range excludes the max, so spread is -20..19. For spread = 15 the
 					// offset is (0.015, 0, 0.15) in world axes, not relative to the aim.
-					int num = global::UnityEngine.Random.Range(-20, 20);
-					float num2 = (float)num / 100f;
-					vector += new global::UnityEngine.Vector3(num2 / 10f, 0f, num2);
+					int spread = Random.Range(-20, 20);
+					float offset = spread / 100f;
+					direction += new Vector3(offset / 10f, 0f, offset);
 					float force = 80f;
-					_rb.AddForce(vector * force, global::UnityEngine.ForceMode.Impulse);
+					_rb.AddForce(direction * force, ForceMode.Impulse);
 				}
 				if (_weaponType == 3)
 				{
-					_rb.AddForce(vector * _currentForce, global::UnityEngine.ForceMode.Impulse);
+					_rb.AddForce(direction * _currentForce, ForceMode.Impulse);
 				}
 			}
 			else
@@ -104,23 +104,23 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 				_dataAvailable = false;
 				if (_bullethole == null)
 				{
-					global::UnityEngine.Debug.LogError("Bullet error! - BulletHole is null");
+					Debug.LogError("Bullet error! - BulletHole is null");
 				}
 				if (_targetTransform == null)
 				{
-					global::UnityEngine.Debug.LogError("Bullet error! - TargetTransform is null");
+					Debug.LogError("Bullet error! - TargetTransform is null");
 				}
 				if (_char == null)
 				{
-					global::UnityEngine.Debug.LogError("Bullet error! - Character Rigidbody is null");
+					Debug.LogError("Bullet error! - Character Rigidbody is null");
 				}
 			}
 		}
 		// Destroy is deferred to the end of the frame, so the homing code below still runs this
 		// frame.
-		if (isActive && global::UnityEngine.Time.time >= _endLife)
+		if (isActive && Time.time >= _endLife)
 		{
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		// Homing moves the body straight toward the target at 30 units/s whatever the impulse was.
 		// At 60 fps that is 0.5 units per frame.
@@ -128,20 +128,20 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		{
 			if (_rb == null)
 			{
-				_rb = GetComponent<global::UnityEngine.Rigidbody>();
+				_rb = GetComponent<Rigidbody>();
 			}
 			if (_enemyTarget != null)
 			{
-				global::UnityEngine.Vector3 normalized = (_enemyTarget.transform.position - base.transform.position).normalized;
-				global::UnityEngine.Vector3 vector2 = 30f * normalized * global::UnityEngine.Time.deltaTime;
-				_followPos = base.transform.position + vector2;
+				Vector3 toTarget = (_enemyTarget.transform.position - transform.position).normalized;
+				Vector3 step = 30f * toTarget * Time.deltaTime;
+				_followPos = transform.position + step;
 				_rb.MovePosition(_followPos);
 			}
 			else if (_followEnemyTarget)
 			{
 				_followEnemyTarget = false;
-				float force2 = 100f;
-				_rb.AddForce(_rb.transform.forward * force2 * -1f, global::UnityEngine.ForceMode.Impulse);
+				float force = 100f;
+				_rb.AddForce(_rb.transform.forward * force * -1f, ForceMode.Impulse);
 			}
 		}
 	}
@@ -150,17 +150,17 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 	/// Type 0 lives 0.24 s and is pushed along +forward. On impact it spawns no effect; it is only
 	/// destroyed.
 	/// </summary>
-	public void KickFire(global::UnityEngine.CharacterController character)
+	public void KickFire(CharacterController character)
 	{
 		_weaponType = 0;
 		if (_rb == null)
 		{
-			_rb = GetComponent<global::UnityEngine.Rigidbody>();
+			_rb = GetComponent<Rigidbody>();
 		}
 		_lifeTime = 0.24f;
 		float force = 20f;
-		_rb.AddForce(_rb.transform.forward * force, global::UnityEngine.ForceMode.Impulse);
-		_endLife = global::UnityEngine.Time.time + _lifeTime;
+		_rb.AddForce(_rb.transform.forward * force, ForceMode.Impulse);
+		_endLife = Time.time + _lifeTime;
 		isActive = true;
 	}
 
@@ -168,60 +168,60 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 	/// trans must be non-null because its name is logged. Lifetime is 100 s, with an impulse of 30
 	/// along -forward.
 	/// </summary>
-	public void FireAndFollowPistolBullet(global::UnityEngine.Transform trans, global::UnityEngine.Vector3 fw)
+	public void FireAndFollowPistolBullet(Transform trans, Vector3 fw)
 	{
-		global::UnityEngine.Debug.Log("Pistol Bullet FOLLOW ENEMY:" + trans.name);
+		Debug.Log("Pistol Bullet FOLLOW ENEMY:" + trans.name);
 		_enemyTarget = trans;
-		float num = 100f;
+		float lifeTime = 100f;
 		float force = 30f;
 		_followEnemyTarget = true;
 		_weaponType = 1;
 		if (_rb == null)
 		{
-			_rb = GetComponent<global::UnityEngine.Rigidbody>();
+			_rb = GetComponent<Rigidbody>();
 		}
-		_rb.AddForce(_rb.transform.forward * force * -1f, global::UnityEngine.ForceMode.Impulse);
-		_endLife = global::UnityEngine.Time.time + num;
+		_rb.AddForce(_rb.transform.forward * force * -1f, ForceMode.Impulse);
+		_endLife = Time.time + lifeTime;
 		isActive = true;
 	}
 
 	/// <summary>
 	/// Same as the pistol follow but type 4, so it explodes on impact.
 	/// </summary>
-	public void FireAndFollowRPG(global::UnityEngine.Transform trans, global::UnityEngine.Vector3 fw)
+	public void FireAndFollowRPG(Transform trans, Vector3 fw)
 	{
-		global::UnityEngine.Debug.Log("RPG FOLLOW ENEMY:" + trans.name);
+		Debug.Log("RPG FOLLOW ENEMY:" + trans.name);
 		_enemyTarget = trans;
-		float num = 100f;
+		float lifeTime = 100f;
 		float force = 30f;
 		_followEnemyTarget = true;
 		_weaponType = 4;
 		if (_rb == null)
 		{
-			_rb = GetComponent<global::UnityEngine.Rigidbody>();
+			_rb = GetComponent<Rigidbody>();
 		}
-		_rb.AddForce(_rb.transform.forward * force * -1f, global::UnityEngine.ForceMode.Impulse);
-		_endLife = global::UnityEngine.Time.time + num;
+		_rb.AddForce(_rb.transform.forward * force * -1f, ForceMode.Impulse);
+		_endLife = Time.time + lifeTime;
 		isActive = true;
 	}
 
 	/// <summary>
 	/// Type 3 with a 50 s lifetime and an impulse of 100 along -forward.
 	/// </summary>
-	public void FireAndFollowMP4(global::UnityEngine.Transform trans, global::UnityEngine.Vector3 fw)
+	public void FireAndFollowMP4(Transform trans, Vector3 fw)
 	{
-		global::UnityEngine.Debug.Log("Bullet FOLLOW ENEMY:" + trans.name);
+		Debug.Log("Bullet FOLLOW ENEMY:" + trans.name);
 		_enemyTarget = trans;
-		float num = 50f;
+		float lifeTime = 50f;
 		float force = 100f;
 		_followEnemyTarget = true;
 		_weaponType = 3;
 		if (_rb == null)
 		{
-			_rb = GetComponent<global::UnityEngine.Rigidbody>();
+			_rb = GetComponent<Rigidbody>();
 		}
-		_rb.AddForce(_rb.transform.forward * force * -1f, global::UnityEngine.ForceMode.Impulse);
-		_endLife = global::UnityEngine.Time.time + num;
+		_rb.AddForce(_rb.transform.forward * force * -1f, ForceMode.Impulse);
+		_endLife = Time.time + lifeTime;
 		isActive = true;
 	}
 
@@ -229,10 +229,10 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 	/// For types 1–3 the force argument is overwritten with 100, so it only takes effect for other
 	/// types.
 	/// </summary>
-	internal void FireExt(global::UnityEngine.CharacterController character, byte weaponType, global::UnityEngine.Transform bulletHolePos, global::UnityEngine.Transform target, float force = 100f)
+	internal void FireExt(CharacterController character, byte weaponType, Transform bulletHolePos, Transform target, float force = 100f)
 	{
 		_currentForce = force;
-		_rb = GetComponent<global::UnityEngine.Rigidbody>();
+		_rb = GetComponent<Rigidbody>();
 		_weaponType = weaponType;
 		_bullethole = bulletHolePos;
 		_dataAvailable = true;
@@ -253,22 +253,22 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 			_lifeTime = 50f;
 			_currentForce = 100f;
 		}
-		_trailEnableTime = global::UnityEngine.Time.time + 0.04f;
-		trail = GetComponent<global::UnityEngine.TrailRenderer>();
+		_trailEnableTime = Time.time + 0.04f;
+		trail = GetComponent<TrailRenderer>();
 		if (trail != null)
 		{
 			trail.enabled = false;
 			_trailEnabled = true;
 		}
-		_endLife = global::UnityEngine.Time.time + _lifeTime;
+		_endLife = Time.time + _lifeTime;
 		isActive = true;
 	}
 
-	public void Fire(global::UnityEngine.CharacterController character, byte weaponType, global::UnityEngine.Vector3 fw)
+	public void Fire(CharacterController character, byte weaponType, Vector3 fw)
 	{
 		if (_rb == null)
 		{
-			_rb = GetComponent<global::UnityEngine.Rigidbody>();
+			_rb = GetComponent<Rigidbody>();
 			if (character != null)
 			{
 				_rb.velocity = character.velocity;
@@ -278,39 +278,39 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		{
 			_rb.velocity = character.velocity;
 		}
-		float num = 5f;
+		float force = 5f;
 		_weaponType = weaponType;
 		if (weaponType == 1)
 		{
 			_lifeTime = 50f;
-			num = 100f;
+			force = 100f;
 		}
 		if (weaponType == 2)
 		{
 			_lifeTime = 50f;
-			num = 0f;
+			force = 0f;
 		}
 		if (weaponType == 3)
 		{
 			_lifeTime = 50f;
-			num = 100f;
+			force = 100f;
 		}
 		if (weaponType == 4)
 		{
 			_lifeTime = 100f;
-			num = 30f;
+			force = 30f;
 		}
 		// LookAt takes a world point, so fw is a position to aim at, not a direction.
 		_rb.transform.LookAt(fw);
-		global::UnityEngine.Vector3 vector = _rb.transform.forward;
-		// Type 2 replaces num with 80 and uses Impulse, so its speed depends on mass.
+		Vector3 direction = _rb.transform.forward;
+		// Type 2 replaces force with 80 and uses Impulse, so its speed depends on mass.
 		if (weaponType == 2)
 		{
-			int num2 = global::UnityEngine.Random.Range(-20, 20);
-			float num3 = (float)num2 / 100f;
-			vector += new global::UnityEngine.Vector3(num3 / 10f, 0f, num3);
-			num = 80f;
-			_rb.AddForce(vector * num, global::UnityEngine.ForceMode.Impulse);
+			int spread = Random.Range(-20, 20);
+			float offset = spread / 100f;
+			direction += new Vector3(offset / 10f, 0f, offset);
+			force = 80f;
+			_rb.AddForce(direction * force, ForceMode.Impulse);
 		}
 		else
 		{
@@ -320,16 +320,16 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 			}
 			// VelocityChange ignores mass: type 1 or 3 gains 100 units/s, type 4 gains 30, other
 			// types gain 5.
-			_rb.AddForce(vector * num, global::UnityEngine.ForceMode.VelocityChange);
+			_rb.AddForce(direction * force, ForceMode.VelocityChange);
 		}
-		_endLife = global::UnityEngine.Time.time + _lifeTime;
+		_endLife = Time.time + _lifeTime;
 		isActive = true;
 	}
 
 	/// <summary>
 	/// Compares squared length to avoid a square root. The default 1e-10 equals a length of 1e-5.
 	/// </summary>
-	private bool IsCloseToZero(global::UnityEngine.Vector3 vec, float sqrEpsilon = 1E-10f)
+	private bool IsCloseToZero(Vector3 vec, float sqrEpsilon = 1E-10f)
 	{
 		return vec.sqrMagnitude < sqrEpsilon;
 	}
@@ -338,7 +338,7 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 	/// Destroy is deferred, so each block that destroys the projectile returns at once; otherwise a
 	/// later block would spawn its effects again.
 	/// </summary>
-	private void OnTriggerEnter(global::UnityEngine.Collider other)
+	private void OnTriggerEnter(Collider other)
 	{
 		if (other.gameObject.name.StartsWith("Trigger"))
 		{
@@ -347,8 +347,8 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		// An open BaseDoor is passed through. A closed one continues to the checks below.
 		if (other.gameObject.name.StartsWith("BaseDoor"))
 		{
-			global::Door component = other.GetComponent<global::Door>();
-			if (component != null && component.IsOpened)
+			Door door = other.GetComponent<Door>();
+			if (door != null && door.IsOpened)
 			{
 				return;
 			}
@@ -357,10 +357,10 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		{
 			if (_weaponType == 4)
 			{
-				global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+				Instantiate(ToonExplosion, transform.position, Quaternion.identity);
 			}
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		if (other.gameObject.name.StartsWith("EnemyRanger"))
@@ -368,14 +368,14 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 			if (_weaponType == 1 || _weaponType == 2 || _weaponType == 3)
 			{
 				// Assumes the collider carries an Enemy component; without one this throws.
-				other.GetComponent<global::Enemy>().TakeDamage(5f, base.transform.position);
+				other.GetComponent<Enemy>().TakeDamage(5f, transform.position);
 			}
 			if (_weaponType == 4)
 			{
-				global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+				Instantiate(ToonExplosion, transform.position, Quaternion.identity);
 			}
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		// Only types 1 and 4 are handled here. Other types fall through to the checks below.
@@ -383,18 +383,18 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		{
 			if (_weaponType == 4)
 			{
-				global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-				other.GetComponent<global::MechAI>().TakeDamage(40f);
-				global::UnityEngine.Object.Destroy(base.gameObject);
+				Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+				Instantiate(ToonExplosion, transform.position, Quaternion.identity);
+				other.GetComponent<MechAI>().TakeDamage(40f);
+				Destroy(gameObject);
 				return;
 			}
 			if (_weaponType == 1)
 			{
-				global::UnityEngine.Object.Instantiate(Spark, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(Spark, transform.position, Quaternion.identity);
 				RicochetSfx.Instance.PlayAudio();
-				other.GetComponent<global::MechAI>().TakeDamage(5f);
-				global::UnityEngine.Object.Destroy(base.gameObject);
+				other.GetComponent<MechAI>().TakeDamage(5f);
+				Destroy(gameObject);
 				return;
 			}
 		}
@@ -402,10 +402,10 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		{
 			if (_weaponType == 4)
 			{
-				global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+				Instantiate(ToonExplosion, transform.position, Quaternion.identity);
 			}
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		// Any weapon type is destroyed on this layer.
@@ -413,15 +413,15 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		{
 			if (_weaponType == 1)
 			{
-				global::UnityEngine.Object.Instantiate(Spark, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(Spark, transform.position, Quaternion.identity);
 				RicochetSfx.Instance.PlayAudio();
 			}
 			if (_weaponType == 4)
 			{
-				global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+				Instantiate(ToonExplosion, transform.position, Quaternion.identity);
 			}
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		// Everything not listed here stops the projectile. Anything bullets must pass through
@@ -431,16 +431,16 @@ public class BulletScript : global::UnityEngine.MonoBehaviour
 		{
 			if (_weaponType == 1)
 			{
-				global::UnityEngine.Object.Instantiate(Spark, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(Spark, transform.position, Quaternion.identity);
 				RicochetSfx.Instance.PlayAudio();
 			}
 			if (_weaponType == 4)
 			{
-				global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-				global::UnityEngine.Object.Instantiate(ToonExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
+				Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+				Instantiate(ToonExplosion, transform.position, Quaternion.identity);
 			}
-			global::UnityEngine.Debug.Log("Destroy bullet at:" + other.gameObject.name);
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Debug.Log("Destroy bullet at:" + other.gameObject.name);
+			Destroy(gameObject);
 		}
 	}
 }

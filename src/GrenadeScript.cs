@@ -4,7 +4,7 @@ using UnityEngine;
 /// A grenade explodes when its 3 s fuse ends or when it touches an enemy. Other contacts only play
 /// a hit sound.
 /// </summary>
-public class GrenadeScript : global::UnityEngine.MonoBehaviour
+public class GrenadeScript : MonoBehaviour
 {
 	private float _lifeTime = 3f;
 
@@ -12,17 +12,17 @@ public class GrenadeScript : global::UnityEngine.MonoBehaviour
 
 	private bool isActive;
 
-	private global::UnityEngine.Rigidbody _rb;
+	private Rigidbody _rb;
 
-	public global::UnityEngine.AudioSource AudioPlayer;
+	public AudioSource AudioPlayer;
 
-	public global::UnityEngine.GameObject NormalExplosion;
+	public GameObject NormalExplosion;
 
-	public global::UnityEngine.GameObject Spark;
+	public GameObject Spark;
 
-	public global::UnityEngine.AudioClip GreandeHit1;
+	public AudioClip GreandeHit1;
 
-	public global::UnityEngine.AudioClip GreandeHit2;
+	public AudioClip GreandeHit2;
 
 	private void Start()
 	{
@@ -30,10 +30,10 @@ public class GrenadeScript : global::UnityEngine.MonoBehaviour
 
 	private void Update()
 	{
-		if (isActive && global::UnityEngine.Time.time >= _endLife)
+		if (isActive && Time.time >= _endLife)
 		{
-			global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+			Destroy(gameObject);
 		}
 	}
 
@@ -41,19 +41,19 @@ public class GrenadeScript : global::UnityEngine.MonoBehaviour
 	/// The fuse starts here. Before Fire runs, Update never explodes it. The grenade is thrown with
 	/// an impulse of 10 along -forward.
 	/// </summary>
-	public void Fire(global::UnityEngine.CharacterController character, byte weaponType, global::UnityEngine.Vector3 fw)
+	public void Fire(CharacterController character, byte weaponType, Vector3 fw)
 	{
 		if (_rb == null)
 		{
-			_rb = GetComponent<global::UnityEngine.Rigidbody>();
+			_rb = GetComponent<Rigidbody>();
 		}
 		float force = 10f;
-		_rb.AddForce(_rb.transform.forward * force * -1f, global::UnityEngine.ForceMode.Impulse);
-		_endLife = global::UnityEngine.Time.time + _lifeTime;
+		_rb.AddForce(_rb.transform.forward * force * -1f, ForceMode.Impulse);
+		_endLife = Time.time + _lifeTime;
 		isActive = true;
 	}
 
-	private void OnTriggerEnter(global::UnityEngine.Collider other)
+	private void OnTriggerEnter(Collider other)
 	{
 		if (!other.CompareTag("Player") && other.gameObject.name != "Rpg_Bullet" && other.gameObject.name != "Bullet" && other.gameObject.name != "GarageTrigger" && other.gameObject.name != "Gun" && other.gameObject.name != "ExploSphere" && !other.gameObject.name.Contains("WeaponItem") && !other.gameObject.name.Contains("Bullet(") && !other.gameObject.name.Contains("EnemyBullet"))
 		{
@@ -62,29 +62,29 @@ public class GrenadeScript : global::UnityEngine.MonoBehaviour
 		// This is an exact name match, unlike the prefix match used for bullets.
 		if (other.gameObject.name == "EnemyRanger")
 		{
-			global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+			Destroy(gameObject);
 		}
 		if (other.gameObject.tag == "Enemy")
 		{
-			global::UnityEngine.Object.Instantiate(NormalExplosion, base.transform.position, global::UnityEngine.Quaternion.identity);
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Instantiate(NormalExplosion, transform.position, Quaternion.identity);
+			Destroy(gameObject);
 		}
 	}
 
 	private void PlayGrenadeHit()
 	{
 		// The integer Range gives 1..99, so the second clip plays for 51..99, 49 of the 99 values.
-		int num = global::UnityEngine.Random.Range(1, 100);
+		int randomNum = Random.Range(1, 100);
 		AudioPlayer.clip = GreandeHit1;
-		if (num > 50)
+		if (randomNum > 50)
 		{
 			AudioPlayer.clip = GreandeHit2;
 		}
-		AudioPlayer.pitch = global::UnityEngine.Random.Range(0.6f, 1.2f);
+		AudioPlayer.pitch = Random.Range(0.6f, 1.2f);
 		if (TimeManager.Instance.IsSlowMotion())
 		{
-			AudioPlayer.pitch = global::UnityEngine.Random.Range(0.3f, 0.55f);
+			AudioPlayer.pitch = Random.Range(0.3f, 0.55f);
 		}
 		// Stop then Play restarts the clip when hits come in quick succession.
 		AudioPlayer.Stop();

@@ -4,19 +4,19 @@ using UnityEngine;
 /// A casing spins from a random torque, sounds on its first collision, and is destroyed 1 s after a
 /// Set call.
 /// </summary>
-[global::UnityEngine.RequireComponent(typeof(global::UnityEngine.ConstantForce))]
-[global::UnityEngine.RequireComponent(typeof(global::UnityEngine.AudioSource))]
-public class ShellScript : global::UnityEngine.MonoBehaviour
+[RequireComponent(typeof(ConstantForce))]
+[RequireComponent(typeof(AudioSource))]
+public class ShellScript : MonoBehaviour
 {
-	public global::UnityEngine.Vector3 turnForce;
+	public Vector3 turnForce;
 
-	private global::UnityEngine.ConstantForce forceComponent;
+	private ConstantForce forceComponent;
 
-	public global::UnityEngine.AudioSource audioSource;
+	public AudioSource audioSource;
 
-	public global::UnityEngine.AudioClip pistolShellClip;
+	public AudioClip pistolShellClip;
 
-	public global::UnityEngine.AudioClip shotgunShellClip;
+	public AudioClip shotgunShellClip;
 
 	public bool PlayCollisionSound = true;
 
@@ -32,28 +32,28 @@ public class ShellScript : global::UnityEngine.MonoBehaviour
 
 	private void Awake()
 	{
-		forceComponent = GetComponent<global::UnityEngine.ConstantForce>();
+		forceComponent = GetComponent<ConstantForce>();
 		// The integer Range gives whole values -180..179. The z torque keeps its inspector value.
-		turnForce.x = global::UnityEngine.Random.Range(-180, 180);
-		turnForce.y = global::UnityEngine.Random.Range(-180, 180);
+		turnForce.x = Random.Range(-180, 180);
+		turnForce.y = Random.Range(-180, 180);
 		forceComponent.torque = turnForce;
 	}
 
 	public void SetToPistolBullet()
 	{
 		_collType = 1;
-		_endLife = global::UnityEngine.Time.time + _lifeTime;
+		_endLife = Time.time + _lifeTime;
 		isActive = true;
 	}
 
 	public void SetToShotgunBullet()
 	{
 		_collType = 2;
-		_endLife = global::UnityEngine.Time.time + _lifeTime;
+		_endLife = Time.time + _lifeTime;
 		isActive = true;
 	}
 
-	private void OnCollisionEnter(global::UnityEngine.Collision collision)
+	private void OnCollisionEnter(Collision collision)
 	{
 		// Only the first collision after a Set call plays a sound. That same collision also
 		// removes the spin force.
@@ -69,11 +69,11 @@ public class ShellScript : global::UnityEngine.MonoBehaviour
 			}
 			if (TimeManager.Instance.IsSlowMotion())
 			{
-				audioSource.pitch = global::UnityEngine.Random.Range(0.3f, 0.8f);
+				audioSource.pitch = Random.Range(0.3f, 0.8f);
 			}
 			else
 			{
-				audioSource.pitch = global::UnityEngine.Random.Range(0.9f, 1.1f);
+				audioSource.pitch = Random.Range(0.9f, 1.1f);
 			}
 			// A clip already playing is not restarted.
 			if (!audioSource.isPlaying)
@@ -91,9 +91,9 @@ public class ShellScript : global::UnityEngine.MonoBehaviour
 
 	private void Update()
 	{
-		if (isActive && global::UnityEngine.Time.time >= _endLife)
+		if (isActive && Time.time >= _endLife)
 		{
-			global::UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }
