@@ -289,47 +289,46 @@ public class PlayerInventory : MonoBehaviour
     public void GiveHealerItem(GameObject pickup)
     {
         // Only an exactly full healer is refused; any other amount is topped up and clamped to
-        // 100.
+        // the maximum.
         if (healerAmount == maxHealerAmount)
         {
             // trop rempli
             return;
         }
 
-        healerAmount += 100;
+        healerAmount += maxHealerAmount;
         if (pickup != null)
         {
             Destroy(pickup);
             ItemPickupSoundEffects.Instance.Play_Item();
         }
-        if (healerAmount > 100)
+        if (healerAmount > maxHealerAmount)
         {
-            healerAmount = 100;
+            healerAmount = maxHealerAmount;
         }
         CanvasManager.Instance.ShowHealerItem();
-        // The HUD is always shown as 100, which matches the amount after the clamp.
-        CanvasManager.Instance.UpdateHealerAmount(100);
+        // The HUD is always shown as the maximum, which matches the amount after the clamp.
+        CanvasManager.Instance.UpdateHealerAmount(maxHealerAmount);
     }
 
     public void GiveBoosterItem(GameObject pickup)
     {
-        // Compared against the healer maximum; both maximums are 100.
-        if (boosterAmount == maxHealerAmount)
+        if (boosterAmount == maxBoosterAmount)
         {
             // trop rempli
             return;
         }
-        boosterAmount += 100;
+        boosterAmount += maxBoosterAmount;
         if (pickup != null)
         {
             Destroy(pickup);
             ItemPickupSoundEffects.Instance.Play_Item();
         }
-        if (boosterAmount > 100)
+        if (boosterAmount > maxBoosterAmount)
         {
-            boosterAmount = 100;
+            boosterAmount = maxBoosterAmount;
         }
         CanvasManager.Instance.ShowBoosterItem();
-        CanvasManager.Instance.UpdateBoosterAmount(100);
+        CanvasManager.Instance.UpdateBoosterAmount(maxBoosterAmount);
     }
 }
