@@ -145,7 +145,7 @@ public class AttackAnim : MonoBehaviour
     }
 
     private void CreateShoot() {
-        GameObject o = (GameObject)Instantiate(EnemyBullet, UfoGun.transform.position, UfoGun.transform.rotation);
+        GameObject o = Instantiate(EnemyBullet, UfoGun.transform.position, UfoGun.transform.rotation);
         o.GetComponent<EnemyBullet>().ChangeColorToRed();
         o.transform.localScale = new Vector3(15, 15, 15);
         // Speed is fixed at 350 along the line from the gun to the target, whatever the distance.
@@ -162,17 +162,17 @@ public class AttackAnim : MonoBehaviour
     public void ExplosionAnimation(string s) {
 
         if (s == "EXP01") {
-            GameObject o = (GameObject)Instantiate(NormalExplosion, Explo01.transform.position,Quaternion.identity);
+            GameObject o = Instantiate(NormalExplosion, Explo01.transform.position,Quaternion.identity);
             o.transform.localScale = new Vector3(5, 5, 5);
         }
         if (s == "EXP02")
         {
-            GameObject o = (GameObject)Instantiate(NormalExplosion, Explo02.transform.position, Quaternion.identity);
+            GameObject o = Instantiate(NormalExplosion, Explo02.transform.position, Quaternion.identity);
             o.transform.localScale = new Vector3(5, 5, 5);
         }
         if (s == "EXP03")
         {
-            GameObject o = (GameObject)Instantiate(NormalExplosion, Explo03.transform.position, Quaternion.identity);
+            GameObject o = Instantiate(NormalExplosion, Explo03.transform.position, Quaternion.identity);
             o.transform.localScale = new Vector3(4, 4, 4);
         }
     }

@@ -175,7 +175,7 @@ public class Enemy : MonoBehaviour
             return;
         }
 
-        GameObject bloodObject = Instantiate(BloodEffect, hitPoint, Quaternion.identity);
+        Instantiate(BloodEffect, hitPoint, Quaternion.identity);
         _enemyVocal.PlayEnemyHit();
         enemyHealth -= damage;
         _enemyVocal.PlayEnemyHit();
