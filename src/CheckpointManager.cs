@@ -367,13 +367,13 @@ public class CheckpointManager : MonoBehaviour
         GameObject[] enemyTriggers = GameObject.FindGameObjectsWithTag("EnemyTriggers");
         foreach (GameObject element in enemyTriggers)
         {
-            TriggerEnemyEnabler stgObj = element.gameObject.GetComponent<TriggerEnemyEnabler>();
-            if (stgObj != null)
+            TriggerEnemyEnabler enemyEnabler = element.gameObject.GetComponent<TriggerEnemyEnabler>();
+            if (enemyEnabler != null)
             {
-                if (stgObj.name == name)
+                if (enemyEnabler.name == name)
                 {
-                    stgObj.gameObject.SetActive(true);
-                    stgObj.ActivateEnemies();
+                    enemyEnabler.gameObject.SetActive(true);
+                    enemyEnabler.ActivateEnemies();
                     break;
                 }
             }
@@ -388,15 +388,15 @@ public class CheckpointManager : MonoBehaviour
     {
         if (trigger.gameObject.name == name)
         {
-            TriggerEnemyEnabler stgObj = trigger.gameObject.GetComponent<TriggerEnemyEnabler>();
-            if (stgObj != null)
+            TriggerEnemyEnabler enemyEnabler = trigger.gameObject.GetComponent<TriggerEnemyEnabler>();
+            if (enemyEnabler != null)
             {
-                stgObj.DisableEnemies();
+                enemyEnabler.DisableEnemies();
             }
-            EnemyAwareness stg = trigger.gameObject.GetComponent<EnemyAwareness>();
-            if (stg != null)
+            EnemyAwareness awareness = trigger.gameObject.GetComponent<EnemyAwareness>();
+            if (awareness != null)
             {
-                stg.DisableEnemies();
+                awareness.DisableEnemies();
             }
             trigger.gameObject.SetActive(false);
         }

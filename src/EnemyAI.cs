@@ -159,9 +159,9 @@ public class EnemyAI : MonoBehaviour
         // so its direction differs slightly from muzzle to target.
         GameObject eb = Instantiate(EnemyBullet, ShootObjectPositon.transform.position, transform.rotation);
         eb.transform.localScale = new Vector3(1f, 1f, 1f);
-        var rbbb = PlayerCenter.transform.position - transform.position;
+        var toPlayer = PlayerCenter.transform.position - transform.position;
         
-        eb.GetComponent<Rigidbody>().velocity = rbbb.normalized * 40;
+        eb.GetComponent<Rigidbody>().velocity = toPlayer.normalized * 40;
 
         Effects.clip = ShootSound;
         // Slow motion lowers the pitch range (0.5 to 0.75 instead of 0.9 to 1.15);
@@ -185,10 +185,10 @@ public class EnemyAI : MonoBehaviour
         {
             GameObject pb = Instantiate(PlayerBullet, PlayerBulletHole.transform.position, PlayerBulletHole.transform.rotation);
             pb.transform.localScale = new Vector3(1f, 1f, 1f);
-            EnemyBulletColl ebc_right = pb.GetComponent<EnemyBulletColl>();
-            var rb = PlayerCenter.transform.position - PlayerBulletHole.transform.position;
-            pb.GetComponent<Rigidbody>().velocity = rb.normalized * 40;
-            ebc_right.Fire();
+            EnemyBulletColl bulletColl = pb.GetComponent<EnemyBulletColl>();
+            var holeToPlayer = PlayerCenter.transform.position - PlayerBulletHole.transform.position;
+            pb.GetComponent<Rigidbody>().velocity = holeToPlayer.normalized * 40;
+            bulletColl.Fire();
         }
     }
 
@@ -207,9 +207,9 @@ public class EnemyAI : MonoBehaviour
         // is.
         es.transform.rotation = Quaternion.LookRotation(new Vector3(playersTransform.transform.rotation.x, playersTransform.transform.rotation.y, playersTransform.transform.rotation.z));
         eb.transform.localScale = new Vector3(1f, 1f, 1f);
-        var rbbb = PlayerCenter.transform.position - transform.position;
+        var toPlayer = PlayerCenter.transform.position - transform.position;
         
-        eb.GetComponent<Rigidbody>().velocity = rbbb.normalized * 20;
+        eb.GetComponent<Rigidbody>().velocity = toPlayer.normalized * 20;
 
         Effects.clip = ShootNewSound;
         // The bullet-time range of 0.3 to 0.55 replaces the normal 0.8 to 1.2 only when
@@ -228,9 +228,9 @@ public class EnemyAI : MonoBehaviour
         transform.LookAt(playersTransform);
         GameObject eb = Instantiate(EnemyBullet, ShootObjectPositon.transform.position, transform.rotation);        
         eb.transform.localScale = new Vector3(1f, 1f, 1f);        
-        var rbbb = PlayerCenter.transform.position - transform.position;
+        var toPlayer = PlayerCenter.transform.position - transform.position;
 
-        eb.GetComponent<Rigidbody>().velocity = rbbb.normalized * 20;
+        eb.GetComponent<Rigidbody>().velocity = toPlayer.normalized * 20;
 
         Effects.clip = ShootSound;
         Effects.Stop();
@@ -391,10 +391,10 @@ public class EnemyAI : MonoBehaviour
         // "BaseDoor" prefix that carry a Door.
         if(other.gameObject.name.StartsWith("BaseDoor"))
         {
-            var dne = other.GetComponent<Door>();
-            if(dne != null)
+            var door = other.GetComponent<Door>();
+            if(door != null)
             {
-                if(dne.IsOpened)
+                if(door.IsOpened)
                 {
                     enemyNavMeshAgent.isStopped = false;
                 }
@@ -418,8 +418,8 @@ public class EnemyAI : MonoBehaviour
     private bool ShootRaycast()
     {
         RaycastHit hit;
-        var vecc = playersTransform.position - transform.position;
-        if (Physics.Raycast(transform.position, vecc, out hit, range, raycastLayerMask))
+        var toPlayer = playersTransform.position - transform.position;
+        if (Physics.Raycast(transform.position, toPlayer, out hit, range, raycastLayerMask))
         {
             if (hit.transform != null && hit.transform.gameObject != null && hit.transform.gameObject.name != null && hit.transform.gameObject.name == "PlayerModel")
             {

@@ -76,37 +76,37 @@ public class EnemyManager : MonoBehaviour
     {
         if (_registrations_ufo.ContainsKey(instanceId))
         {
-            string paName = _registrations_ufo[instanceId];
+            string pathName = _registrations_ufo[instanceId];
             _registrations_ufo.Remove(instanceId);
-            _registrations_path.Remove(paName);
+            _registrations_path.Remove(pathName);
         }
     }
 
     /// <summary>
     /// Frees this instance's old point, then claims the nearest unclaimed one. When all are taken
-    /// it returns the nearest point without registering it, and with no points at all a[0] throws.
+    /// it returns the nearest point without registering it, and with no points at all sortedPaths[0] throws.
     /// </summary>
     internal Vector3 FindNearestPlace(int instanceId, Vector3 position)
     {
-        List<PathVector> sd = new List<PathVector>();
+        List<PathVector> pathVectors = new List<PathVector>();
         RemoveInstanceRegistration(instanceId);
         foreach( KeyValuePair<string, PathNode> kv in _paths)
         {
-            var dist = Vector3.Distance(position, (Vector3)kv.Value.Position);
-            PathVector aa = new PathVector(kv.Key, dist, kv.Value.Position);
-            sd.Add(aa);
+            var dist = Vector3.Distance(position, kv.Value.Position);
+            PathVector pathVector = new PathVector(kv.Key, dist, kv.Value.Position);
+            pathVectors.Add(pathVector);
         }
-        List<PathVector> a = sd.OrderBy(o=>o.Distance).ToList();
-        foreach(PathVector p in a)
+        List<PathVector> sortedPaths = pathVectors.OrderBy(o=>o.Distance).ToList();
+        foreach(PathVector p in sortedPaths)
         {
             if (!_registrations_path.ContainsKey(p.Name))
             {
                 _registrations_ufo.Add(instanceId, p.Name);
-                _registrations_path.Add(p.Name, (byte)0);
+                _registrations_path.Add(p.Name, 0);
                 return p.Position;
             }
         }
-        return a[0].Position;
+        return sortedPaths[0].Position;
     }
 
     void Start()
@@ -125,7 +125,7 @@ public class EnemyManager : MonoBehaviour
         for (int i = 0; i < paths.Length; i++)
         {
             Vector3 pos1 = paths[i].transform.position;
-            List<PathVector> pathses = new List<PathVector>();
+            List<PathVector> neighbours = new List<PathVector>();
 
             for (int j = 0; j < paths.Length; j++)
             {
@@ -136,11 +136,11 @@ public class EnemyManager : MonoBehaviour
                 if (distance < 12)
                 {
                     PathVector pathVector = new PathVector(paths[j].gameObject.name, distance, pos2);
-                    pathses.Add(pathVector);
+                    neighbours.Add(pathVector);
                 }
             }
 
-            var pathNode = new PathNode(paths[i].gameObject.name, pos1, pathses);
+            var pathNode = new PathNode(paths[i].gameObject.name, pos1, neighbours);
             if (!_paths.ContainsKey(pathNode.Name))
             {
                 _paths.Add(pathNode.Name, pathNode);

@@ -44,7 +44,7 @@ public class KillerAI : MonoBehaviour
     /// Holds Talk1..Talk4 in that order, so indices 0 to 3 are valid; Start requires all four clips
     /// to be assigned, since it reads each clip's length.
     /// </summary>
-    private List<KillerSound> list = new List<KillerSound>();
+    private List<KillerSound> sounds = new List<KillerSound>();
 
     #endregion
 
@@ -66,10 +66,10 @@ public class KillerAI : MonoBehaviour
         enemyNavMeshAgent.isStopped = false;
         enemyNavMeshAgent.SetDestination(playersTransform.position);
         AudioPlayer = GetComponent<AudioSource>();
-        list.Add(new KillerSound(Talk1, "Talk1", Talk1.length));
-        list.Add(new KillerSound(Talk2, "Talk2", Talk2.length));
-        list.Add(new KillerSound(Talk3, "Talk3", Talk3.length));
-        list.Add(new KillerSound(Talk4, "Talk4", Talk4.length));
+        sounds.Add(new KillerSound(Talk1, "Talk1", Talk1.length));
+        sounds.Add(new KillerSound(Talk2, "Talk2", Talk2.length));
+        sounds.Add(new KillerSound(Talk3, "Talk3", Talk3.length));
+        sounds.Add(new KillerSound(Talk4, "Talk4", Talk4.length));
 
         // The first voice line waits 2 seconds after Start.
         _nextTalkTime = Time.time + 2;
@@ -89,9 +89,9 @@ public class KillerAI : MonoBehaviour
         if(Time.time > _nextTalkTime)
         {
             // The integer Random.Range excludes its upper bound, so r is 0 to 3, matching the four
-            // entries in list.
+            // entries in sounds.
             int r = Random.Range(0, 4);
-            var sound = list[r];
+            var sound = sounds[r];
             // Adding the clip length keeps the next line from starting until this one ends, plus a
             // 2 to 3.1 second gap; a 1.5 s clip gives the next line 3.5 to 4.6 s from now.
             _nextTalkTime = Time.time + Random.Range(2f, 3.1f) + sound.Length;

@@ -108,10 +108,10 @@ public class MechAI : MonoBehaviour
     {
         playersTransform = FindObjectOfType<PlayerMove>().transform;
 
-        GameObject[] tmp = GameObject.FindGameObjectsWithTag("PlayerCenter");
-        if (tmp.Length > 0)
+        GameObject[] playerCenters = GameObject.FindGameObjectsWithTag("PlayerCenter");
+        if (playerCenters.Length > 0)
         {
-            playerCenter = tmp[0];
+            playerCenter = playerCenters[0];
         }
 
         LegAnimator = GetComponent<Animator>();
@@ -141,10 +141,10 @@ public class MechAI : MonoBehaviour
         }
         if (playerCenter == null)
         {
-            GameObject[] tmp = GameObject.FindGameObjectsWithTag("PlayerCenter");
-            if (tmp.Length > 0)
+            GameObject[] playerCenters = GameObject.FindGameObjectsWithTag("PlayerCenter");
+            if (playerCenters.Length > 0)
             {
-                playerCenter = tmp[0];
+                playerCenter = playerCenters[0];
             }
         }
 
@@ -248,7 +248,7 @@ public class MechAI : MonoBehaviour
 
         // Seeing the player this frame re-arms isTriggered, so losing sight later starts a new 45
         // s walk.
-        if (PlayerInRage())
+        if (PlayerInRange())
         {
             if (LegAnimator == null)
             {
@@ -453,7 +453,7 @@ public class MechAI : MonoBehaviour
     /// True only if a ray toward the player's origin, limited to 200 units and raycastLayerMask,
     /// first hits an object named PlayerModel; returns false once the player is dead.
     /// </summary>
-    private bool PlayerInRage()
+    private bool PlayerInRange()
     {
         if (PlayerHealth.Instance != null && PlayerHealth.Instance.IsDead)
         {
@@ -462,14 +462,13 @@ public class MechAI : MonoBehaviour
 
         RaycastHit hit;
 
-        var ln = playersTransform.position - this.transform.position;
+        var toPlayer = playersTransform.position - this.transform.position;
 
 
 
         Debug.DrawRay(ShootPos.transform.position, this.transform.forward, Color.green);
 
-        var ok = Physics.Raycast(this.transform.position, ln, out hit, range, raycastLayerMask);
-        if (ok)
+        if (Physics.Raycast(this.transform.position, toPlayer, out hit, range, raycastLayerMask))
         {
             if (hit.transform != null && hit.transform.gameObject != null && hit.transform.gameObject.name != null && hit.transform.gameObject.name == "PlayerModel")
             {

@@ -37,14 +37,12 @@ public class MechRpgBullet : MonoBehaviour
         _lifeTime = 100f;
         var force = 30f;
 
-        Vector3 force2;
+        Vector3 direction;
 
         // A zero direction has no look target, so the impulse goes along the rocket's backward
         // axis instead.
         if (IsCloseToZero(fw))
         {
-            force2 = _rb.transform.forward;
-
             _rb.AddForce(_rb.transform.forward * force * -1f, ForceMode.Impulse);
         }
         else
@@ -54,9 +52,9 @@ public class MechRpgBullet : MonoBehaviour
             _rb.transform.LookAt(fw);
 
 
-            force2 = _rb.transform.forward;
+            direction = _rb.transform.forward;
 
-            _rb.AddForce(force2 * force, ForceMode.Impulse);
+            _rb.AddForce(direction * force, ForceMode.Impulse);
         }
     }
 
@@ -65,9 +63,9 @@ public class MechRpgBullet : MonoBehaviour
         // Disable rocket explisive effect on open base door trigger
         if (other.gameObject.name.StartsWith("BaseDoor"))
         {
-            Door d = other.GetComponent<Door>();
+            Door door = other.GetComponent<Door>();
 
-            if(d != null && d.IsOpened)
+            if(door != null && door.IsOpened)
             {
                 // Trigger was base door open area
                 return;
@@ -78,9 +76,9 @@ public class MechRpgBullet : MonoBehaviour
         if (other.gameObject.layer == 11)
         {
 
-            var tmp = Instantiate(NormalExplosion, this.transform.position, Quaternion.identity);
+            Instantiate(NormalExplosion, this.transform.position, Quaternion.identity);
 
-            var tmp2 = Instantiate(ToonExplosion, this.transform.position, Quaternion.identity);
+            Instantiate(ToonExplosion, this.transform.position, Quaternion.identity);
             Destroy(gameObject);
             return;
         }
@@ -100,9 +98,9 @@ public class MechRpgBullet : MonoBehaviour
         {
 
 
-            var tmp = Instantiate(NormalExplosion, this.transform.position, Quaternion.identity);
+            Instantiate(NormalExplosion, this.transform.position, Quaternion.identity);
 
-            var tmp2 = Instantiate(ToonExplosion, this.transform.position, Quaternion.identity);
+            Instantiate(ToonExplosion, this.transform.position, Quaternion.identity);
             Destroy(gameObject);
         }
 

@@ -95,13 +95,13 @@ public class StreetLamp : MonoBehaviour
             if (isFlickring && flickeringEnd > Time.time)
             {
                 float intensity = Random.Range(0.0f, 3.0f);
-                float floorValue = Random.Range(0.0f, 0.16f);
-                float divideless = Random.Range(3.0f, 10.0f);
+                float exponent = Random.Range(0.0f, 0.16f);
+                float divisor = Random.Range(3.0f, 10.0f);
 
                 // Scale is 2^(0 to 0.16) divided by 3 to 10, so roughly 0.1 to 0.37 of the base
                 // emission; for example, 2^0.1 / 5 is about 0.21.
-                _coneMaterial.SetColor("_EmissionColor", new Color(LightConeEmissionColor.r, LightConeEmissionColor.g, LightConeEmissionColor.b, intensity) * (Mathf.Pow(2, floorValue) / divideless));
-                _lampMaterial.SetColor("_EmissionColor", new Color(LampLightEmissionColor.r, LampLightEmissionColor.g, LampLightEmissionColor.b, LampLightEmissionColor.a) * (Mathf.Pow(2, floorValue) / divideless));
+                _coneMaterial.SetColor("_EmissionColor", new Color(LightConeEmissionColor.r, LightConeEmissionColor.g, LightConeEmissionColor.b, intensity) * (Mathf.Pow(2, exponent) / divisor));
+                _lampMaterial.SetColor("_EmissionColor", new Color(LampLightEmissionColor.r, LampLightEmissionColor.g, LampLightEmissionColor.b, LampLightEmissionColor.a) * (Mathf.Pow(2, exponent) / divisor));
             }
 
             if (isFlickring && Time.time > flickeringEnd)
