@@ -84,7 +84,8 @@ public class EnemyManager : MonoBehaviour
 
     /// <summary>
     /// Frees this instance's old point, then claims the nearest unclaimed one. When all are taken
-    /// it returns the nearest point without registering it, and with no points at all sortedPaths[0] throws.
+    /// it returns the nearest point without registering it, and with no points at all sortedPaths[0]
+    /// throws.
     /// </summary>
     internal Vector3 FindNearestPlace(int instanceId, Vector3 position)
     {
